@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FadeOut : MonoBehaviour
+{
+	public float duration = 1.0f;
+	public float alpha = 1.0f;
+	public int count;
+	public bool repeat = true;
+	private float time;
+
+	// Start is called before the first frame update
+	void Start()
+	{
+		SetAlpha(alpha);
+	}
+
+	// Update is called once per frame
+	void Update()
+	{
+		// With repeat off, alpha stays at 0 once duration has passed.
+		if (!repeat && time >= duration)
+			return;
+
+		time += Time.deltaTime;
+		if (time < duration)
+		{
+			// Drops by 1 per duration, so a start alpha of 1 reaches 0 as the cycle ends.
+			alpha -= Time.deltaTime / duration;
+		}
+		else
+		{
+			if (repeat)
+				time = 0.0f;
+
+			alpha = 0.0f;
+		}
+
+		SetAlpha(alpha);
+	}
+
+	void SetAlpha(float rate)
+	{
+		var tm = GetComponent<CanvasRenderer>();
+		tm.SetAlpha(rate);
+	}
+}

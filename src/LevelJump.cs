@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class LevelJump : MonoBehaviour
+{
+	void OnTriggerEnter(Collider other)
+	{
+		if( MonoSingleton<GameController>.Instance.IsPlaying() == false )
+			return;
+
+		Player player = MonoSingleton<GameController>.Instance.FindPlayer( other.gameObject );
+		if( player == null )
+			return;
+
+		if( player.IsJumping == true )
+			return;
+		
+		// The next stage is generated before the spline is switched, so that GetNextMap has a map
+		// to return.
+		MonoSingleton<StageManager>.Instance.Generate( 1, 0.5f);
+
+		Player.Instance.spline.autoFollow = false;
+		Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		Player.Instance.StageJump();
+		Player.Instance.LevelUp();
+
+		// Any player may trigger the jump, but only the local player gets vibration.
+		bool bPlayer = ( player == Player.Instance ? true : false );
+		if( bPlayer == true ) {
+			dcUtil.Vibrate( VibrateLevel.Medium );
+		}
+	}
+}

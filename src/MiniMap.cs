@@ -1,0 +1,107 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Dreamteck.Splines;
+
+public class MiniMap : MonoBehaviour
+{
+	public SplineComputer curMinimap;
+	public SplineFollower follower;
+	public SplineComputer minimapReference;
+	public Text textRoad;
+	public Image ball;
+	public Sprite red;
+	public Sprite yellow;
+	public Sprite green;
+	public Sprite purple;
+	public Text textPoint;
+
+	private bool bEnabled = false;
+
+	public void OnDestroy()
+	{
+		// Only a minimap that was set is returned to the StageManager pool.
+		if( bEnabled == false )
+			return;
+		
+		dcUtil.Log( "MiniMap.OnDestroy" );
+		
+		if( curMinimap != null ) {
+			MonoSingleton<StageManager>.Instance.PushMinimap( curMinimap.gameObject );
+			curMinimap.gameObject.SetActive( false );
+			curMinimap = null;
+		}
+		
+		bEnabled = false;
+	}
+
+	public void Show()
+	{
+		if( bEnabled == false )
+			return;
+
+		gameObject.SetActive( true );
+
+		red = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapRed;
+		green = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapGreen;
+		yellow = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapYellow;
+		purple = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapPurple;
+	}
+
+	public void SetMiniMap( SplineComputer minimap )
+	{
+		// A null spline disables the minimap, so later Show, Update and SetColor calls do nothing.
+		if( minimap == null ) {
+			bEnabled = false;
+			return;
+		}
+
+		// Must be set before Show, which returns early while disabled.
+		bEnabled = true;
+
+		Show();
+
+		// The previous spline goes back to the pool before it is replaced.
+		if( curMinimap != null ) {
+			MonoSingleton<StageManager>.Instance.PushMinimap( curMinimap.gameObject );
+			curMinimap.gameObject.SetActive( false );
+		}
+
+		curMinimap = minimap;
+
+		minimap.gameObject.SetActive( true );
+		minimap.transform.SetParent( transform );
+		minimap.transform.localPosition = minimapReference.transform.localPosition;
+		minimap.transform.localScale = Vector3.one;
+		minimap.transform.localRotation = Quaternion.Euler( 0, 0, -90 );
+		minimap.transform.SetAsFirstSibling();
+		// Resampled after reparenting so the follower uses the new transform.
+		minimap.ResampleTransform();
+
+		follower.computer = minimap;
+
+		textRoad.text = string.Format( "ROAD {0}", Player.Instance.Track );
+	}
+
+	public void UpdateMiniMap()
+	{
+		if( bEnabled == false )
+			return;
+            
+		follower.SetPercent( Player.Instance.spline.clampedPercent );
+	}
+    
+
+	public void SetColor( string color )
+	{
+		if( bEnabled == false )
+			return;
+		
+		// Unknown color names leave the sprite unchanged.
+		switch( color ) {
+			case "Red": ball.sprite = red; break;
+			case "Green": ball.sprite = green; break;
+			case "Yellow": ball.sprite = yellow; break;
+			case "Purple": ball.sprite = purple; break;
+		}
+	}
+}
