@@ -250,11 +250,11 @@ public class GameInfo : MonoSingleton<GameInfo> {
 	}
 
 	/// <summary>
-	/// Always forwards to norveRio; the Facebook event is only sent after FB has initialized, with
+	/// Always forwards to dcUtil; the Facebook event is only sent after FB has initialized, with
 	/// the app version attached as its description.
 	/// </summary>
 	public static void LogEvent(string name) {
-		norveRio.Log(name);
+		dcUtil.Log(name);
 		if (!FB.IsInitialized)
 			return;
 
@@ -315,7 +315,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 		string name = string.Format("{0}_{1:D3}_BEGIN", modeName, stageId);
 		LogEvent(name);
 		
-		norveRio.Log(string.Format("CHALLENGE_{0}", StageManager.Instance.challengeLastStage));
+		dcUtil.Log(string.Format("CHALLENGE_{0}", StageManager.Instance.challengeLastStage));
 		GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, string.Format("CHALLENGE_{0}", StageManager.Instance.challengeLastStage));
 	}
 	
@@ -346,7 +346,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 	public static void LogEventUseSkin() {
 		if (VoodooSauce.GetPlayerCohort() == "NEW_SKINS(V3.7)") {
 			string name = string.Format("SET_NEWSKINS_{0:D2}_{1}", SkinManager.Instance.curSkinInfo.skinNumber, SkinManager.Instance.curSkinInfo.skinName);
-			norveRio.Log(name);
+			dcUtil.Log(name);
 			
 			GameAnalytics.NewDesignEvent(name);
 		}
@@ -379,7 +379,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 		var count = PlayerPrefs.GetInt(name, 0);
 		count += point;
 		PlayerPrefs.SetInt(name, count);
-		norveRio.Log(string.Format("{0}={1}", name, count));
+		dcUtil.Log(string.Format("{0}={1}", name, count));
 	}
 	/// <summary>
 	/// Counts at most one play day per local calendar date. The stamp is compared as MM/dd/yyyy
@@ -393,7 +393,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 
 		IncreaseGameStat(STAT_PLAYDAYS);
 		PlayerPrefs.SetString(STAT_PLAYDAYSTIMESTAMP, today);
-		norveRio.Log(today);
+		dcUtil.Log(today);
 	}
 	public bool IsAchievedGameStat(string name, int count) {
 		var current = PlayerPrefs.GetInt(name, 0);

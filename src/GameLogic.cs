@@ -131,7 +131,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
 	/// </summary>
 	private void OnSplineStop() {
 		if (Player.Instance.Track == 0) {
-			norveRio.Log("spline.onEndReached");
+			dcUtil.Log("spline.onEndReached");
 
 			// Order matters: the map must be generated before GetNextMap hands it to the spline,
 			// and the spline must restart on it before level up and the track UI refresh.
@@ -251,7 +251,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
 	/// main screen.
 	/// </summary>
 	public void OnTapToContinue() {
-		norveRio.Log("GameLogic.OnTapToContinue");
+		dcUtil.Log("GameLogic.OnTapToContinue");
 		
 		switch (gameMode) {
 			case GameMode.ENDLESS: // Nothing to do

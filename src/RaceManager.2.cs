@@ -94,7 +94,7 @@ public class RaceManager : MonoSingleton<RaceManager>
     // 미션 시작
     public void StartMission(int id)
     {
-        norveRio.Log(string.Format("RaceManager.StartMission - {0}", id));
+        dcUtil.Log(string.Format("RaceManager.StartMission - {0}", id));
         // Stage ids start at 1. Without this check, an id above stageList.Length would index past
         // the end of stageList.
         if(stageList.Length < id) {
@@ -217,7 +217,7 @@ public class RaceManager : MonoSingleton<RaceManager>
         if(VoodooSauce.GetPlayerCohort() == "CHANGE_UI_SKIN") {
             UI.Instance.ingame.InitRaceNewAIProgress(aiList.Count);
             // Runs after a 0.1 s delay rather than immediately.
-            MonoSingleton<norveRio>.Instance.DelayCallback(delegate {
+            MonoSingleton<dcUtil>.Instance.DelayCallback(delegate {
                 UI.Instance.challengeReady.UpdateRaceNewAIProgress();
             }, 0.1f);
         }
@@ -245,7 +245,7 @@ public class RaceManager : MonoSingleton<RaceManager>
     // spline reached
     public void EndReached() 
     {
-        norveRio.Log("Race.spline.onEndReached");
+        dcUtil.Log("Race.spline.onEndReached");
 
         // load next map
         Player.Instance.spline.computer = StageManager.Instance.GetNextMap(Player.Instance.Level);
@@ -323,7 +323,7 @@ public class RaceManager : MonoSingleton<RaceManager>
     // 미션 완료
     public void OnComplete()
     {
-        norveRio.Log("OnComplete");
+        dcUtil.Log("OnComplete");
 
         // Both branches mark the stage cleared and save progress. They differ in the UI shown and
         // in whether bShowChallenge is set.
@@ -368,7 +368,7 @@ public class RaceManager : MonoSingleton<RaceManager>
 
     public void OnFailAtGoalline()
     {
-        norveRio.Log("OnFailAtGoalline");
+        dcUtil.Log("OnFailAtGoalline");
         // Setting bComplete here stops OnFail from logging a second fail event for the same run.
         bComplete = true;
         UI.Instance.challengeFail.ShowRace();
@@ -379,7 +379,7 @@ public class RaceManager : MonoSingleton<RaceManager>
     // 미션 실패
     public void OnFail()
     {
-        norveRio.Log("OnFail");
+        dcUtil.Log("OnFail");
         UI.Instance.challengeFail.Show();
 
         // Logs the fail only when the goal-line path has not already ended the race.
@@ -542,7 +542,7 @@ public class RaceManager : MonoSingleton<RaceManager>
 
     public void ClearAIList()
     {
-        norveRio.Log("RaceManager.ClearAIList");
+        dcUtil.Log("RaceManager.ClearAIList");
         // Destroys the AIs created by StartMission and then clears aiList.
         foreach (AI ai in aiList) {
             Destroy(ai.gameObject);

@@ -125,7 +125,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
     // 미션 시작
     public void StartMission(int id)
     {
-        norveRio.Log(id);
+        dcUtil.Log(id);
         if (stageList.Length < id)
         {
             return;
@@ -165,7 +165,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
     // spline reached
     public void EndReached()
     {
-        norveRio.Log("spline.onEndReached");
+        dcUtil.Log("spline.onEndReached");
 
         // Builds another map each lap so the next track exists before GetNextMap is called.
         StageManager.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1, null);
@@ -251,7 +251,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
     // 미션 완료
     public void OnComplete()
     {
-        norveRio.Log("OnComplete");
+        dcUtil.Log("OnComplete");
         bComplete = true;
 
         Player.Instance.BecomeInvincible(false, 3);
