@@ -60,7 +60,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
 		}
 	}
 
-	public void Dead(bool bShowPlayerSplash) {
+	public void Dead(bool bShowPlayerSplash = false) {
 		switch (gameMode) {
 			case GameMode.ENDLESS:
 				Player.Instance.Dead(bShowPlayerSplash);

@@ -63,7 +63,7 @@ public class MsgBox : MonoBehaviour
 		}
 	}
 
-	public void Show(string msg, System.Action yes, System.Action no)
+	public void Show(string msg, System.Action yes = null, System.Action no = null)
 	{
 		if (text)
 		{

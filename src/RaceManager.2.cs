@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 
-public class RaceManager : MonoSingleton<RaceManager> 
+public partial class RaceManager : MonoSingleton<RaceManager> 
 {
     /// <summary>
     /// Keys must run 1..N with no gaps and match stage ids. StartMission reads stageList[id - 1],

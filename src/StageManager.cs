@@ -475,7 +475,7 @@ public class StageManager : MonoSingleton<StageManager>
         lastGenerateMap = map;
     }
 
-    public void GenerateChallengeMap(SplineComputer[] prefabs, int count, System.Action callback)
+    public void GenerateChallengeMap(SplineComputer[] prefabs, int count, System.Action callback = null)
     {
         dcUtil.Log(string.Format("GenerateChallengeMap - prefabs:{0}, count:{1}", prefabs.Length, count));
 
