@@ -1,6 +1,16 @@
 using UnityEngine;
 
 /// <summary>
+/// First keeps the default gate width; Second and Third set their own.
+/// </summary>
+public enum AreaSize
+{
+    First,
+    Second,
+    Third
+}
+
+/// <summary>
 /// Colour gate that slides across the road; passing with a different colour kills the runner.
 /// </summary>
 public class AreaGimmick : BallLR

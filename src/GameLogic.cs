@@ -1,5 +1,20 @@
 using UnityEngine;
 
+/// <summary>
+/// Values are stored as ints (LastChallengeMode), so the order is kept: 1 is CLASSIC.
+/// </summary>
+public enum GameMode
+{
+	ENDLESS,
+	CLASSIC,
+	SPEED,
+	RACE,
+	WORD,
+	TWOTRACK,
+	STAGEMODE,
+	STAGE
+}
+
 public class GameLogic : MonoSingleton<GameLogic> {
 	public static GameMode gameMode = GameMode.ENDLESS;
 	
@@ -200,7 +215,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
 	}
 
 	public void LoadCurrentMission() {
-		UIChallengeMapButton curStageButton = UI.Instance.challengeMap.GetCurrentStageButton();
+		UIChallengeButton curStageButton = UI.Instance.challengeMap.GetCurrentStageButton();
 		GameMode mode = curStageButton.mode;
 		int stageNumber = curStageButton.stageNumber;
 		ChallengeInfo info = Instance.GetInfo(mode, stageNumber);
@@ -211,7 +226,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
 	}
 
 	public void StartCurrentMission() {
-		UIChallengeMapButton curStageButton = UI.Instance.challengeMap.GetCurrentStageButton();
+		UIChallengeButton curStageButton = UI.Instance.challengeMap.GetCurrentStageButton();
 		GameMode mode = curStageButton.mode;
 		int stageNumber = curStageButton.stageNumber;
 		ChallengeInfo info = Instance.GetInfo(mode, stageNumber);

@@ -47,6 +47,8 @@ public class ObjectManager : MonoSingleton<ObjectManager>
 	{
 		// Keeps the pools alive across scene loads.
 		DontDestroyOnLoad(transform.gameObject);
+		// Built once here, like the maps; SkinManager.SetSkin rebuilds them on a skin change.
+		if (!MonoSingleton<GameInfo>.Instance.dontLoadMap) Init();
 	}
 
 	/// <summary>

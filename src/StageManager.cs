@@ -4,6 +4,17 @@ using UnityEngine;
 using DG.Tweening;
 using Dreamteck.Splines;
 
+/// <summary>
+/// NORMAL is regular play; the others are development switches.
+/// </summary>
+public enum DEVMODE
+{
+    NORMAL,
+    UI,
+    TESTMAP,
+    GREENBG
+}
+
 public class StageManager : MonoSingleton<StageManager>
 {
     public DEVMODE devMode;
@@ -75,6 +86,8 @@ public class StageManager : MonoSingleton<StageManager>
     {
         // The manager and its child segments stay alive across scene loads.
         DontDestroyOnLoad(transform.gameObject);
+        // Loaded once: this manager outlives scene reloads, so Awake does not run again.
+        if (!MonoSingleton<GameInfo>.Instance.dontLoadMap) LoadMaps();
 
         // Players in the CHANGE_UI_SKIN cohort start from the animated origin instead of the
         // normal one.

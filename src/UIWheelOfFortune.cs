@@ -4,6 +4,18 @@ using UnityEngine;
 using UnityEngine.UI;
 using static dcUtil;
 
+/// <summary>
+/// One wheel slot: the coins it gives, its weight in the pick, and the slot object whose angle
+/// the wheel stops at.
+/// </summary>
+[System.Serializable]
+public class CoinInfo
+{
+	public int coin;
+	public int rate;
+	public GameObject obj;
+}
+
 public class UIWheelOfFortune : MonoBehaviour
 {
 	public GameObject panel;

@@ -1,6 +1,17 @@
 using UnityEngine;
 
 /// <summary>
+/// The letter colours, in the same order as BallLR.BallColor.
+/// </summary>
+public enum ColorType
+{
+    RED,
+    GREEN,
+    YELLOW,
+    PURPLE
+}
+
+/// <summary>
 /// Shows one letter of the target word as a 3D model, coloured and tagged by colorType so
 /// color-matching checks can compare tags.
 /// </summary>

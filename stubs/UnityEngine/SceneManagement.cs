@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.SceneManagement: LoadScene reloads at the end of the current Host.Step through the registered scene builder.
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+		public int buildIndex { get; internal set; }
+	}
+
+	public static class SceneManager
+	{
+		public static Scene GetActiveScene() { return new Scene { name = Host.sceneName, buildIndex = 0 }; }
+		public static void LoadScene(string sceneName) { Host.pendingScene = sceneName; }
+		public static void LoadScene(int sceneBuildIndex) { Host.pendingScene = Host.sceneName; }
+	}
+}
