@@ -106,6 +106,7 @@ public class GameController : MonoSingleton<GameController>
 		if (bBeginImmediately)
 		{
 			curGameState = gamestateInGame;
+			GameLogic.Instance.SetOnEndReached();
 			gamestateInGame.Begin();
 		}
 		else if (bBeginRaceImmediately)

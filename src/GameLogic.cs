@@ -258,6 +258,9 @@ public class GameLogic : MonoSingleton<GameLogic> {
 			case GameMode.WORD:
 				WordManager.Instance.OnStart();
 				break;
+			case GameMode.TWOTRACK:
+				TwoTrackManager.Instance.OnStart();
+				break;
 		}
 	}
 

@@ -258,9 +258,13 @@ public class Player : MonoBehaviour
 		BecomeInvincible(true, 3.0f);
 	}
 
+	/// <summary>
+	/// The runner starts on the origin, one road before the rivals' first map, so its progress is
+	/// counted from that map as theirs is.
+	/// </summary>
 	public virtual float GetCurrentRaceProgress()
 	{
-		return Track + (float)spline.result.percent;
+		return Track - 1 + (float)spline.result.percent;
 	}
 
 	public virtual void SetRank(int rank)

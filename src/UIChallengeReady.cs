@@ -40,13 +40,6 @@ public class UIChallengeReady : MonoBehaviour
 
     public void OnStart()
     {
-        // GameLogic.OnStart has no two-track case, so that manager is started here.
-        if (GameLogic.gameMode == GameMode.TWOTRACK)
-        {
-            MonoSingleton<TwoTrackManager>.Instance.OnStart();
-            return;
-        }
-
         MonoSingleton<GameLogic>.Instance.OnStart();
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using DG.Tweening;
 
 /// <summary>
 /// The ready (main) screen: best score, coins, stars, badges, and the taps that leave it.
@@ -22,7 +23,7 @@ public class UIReady : MonoBehaviour
 
 	// Endless runs between two offers of a challenge.
 	const int TRY_CHALLENGE_RUNS = 3;
-	const string NOTICED_SKIN = "NOTICED_TAIL_{0}";
+	const string NOTICED_SKIN = "NOTICED_SKIN_{0}";
 
 	public void Show()
 	{
@@ -34,7 +35,7 @@ public class UIReady : MonoBehaviour
 		CheckPremium();
 		UpdateChallengeButton();
 		UpdateSwitches();
-		newSkinBadge.SetActive(TailManager.Instance.HasNewUnlockSkin() > 0);
+		newSkinBadge.SetActive(SkinManager.Instance.HasNewUnlockSkin() + TailManager.Instance.HasNewUnlockSkin() > 0);
 		stageModeBadge.SetActive(StageModeManager.Instance.HasNewStage());
 
 		// Leaving a challenge comes back to the challenge map; otherwise a challenge is offered
@@ -47,7 +48,10 @@ public class UIReady : MonoBehaviour
 		else if (GameInfo.TryChallengeCounter >= TRY_CHALLENGE_RUNS)
 		{
 			GameInfo.TryChallengeCounter = 0;
-			UI.Instance.tryChallengePopup.ShowPopup();
+			// Offered once the screen has faded in.
+			DOTween.Sequence().AppendInterval(0.5f).AppendCallback(() => {
+				UI.Instance.tryChallengePopup.ShowPopup();
+			});
 		}
 	}
 
@@ -68,17 +72,18 @@ public class UIReady : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs on every endless score gain; a newly unlocked skin is announced once.
+	/// Runs on every endless score gain; a skin unlocked by the run (e.g. by score) is announced once.
 	/// </summary>
 	public void CheckNewSkinIngame()
 	{
-		int id = TailManager.Instance.GetNewUnlockSkinId();
+		int id = SkinManager.Instance.GetNewUnlockSkinId();
 		string key = string.Format(NOTICED_SKIN, id);
 		if (id == 0 || PlayerPrefs.GetInt(key, 0) == 1)
 			return;
 
 		PlayerPrefs.SetInt(key, 1);
-		UI.Instance.noticeBanner.Show(TailManager.Instance.GetInfo(id).icon, "New skin unlocked!", 0.0f, null);
+		SkinInfo info = SkinManager.Instance.GetSkinInfo(id);
+		UI.Instance.noticeBanner.Show(info != null ? info.icon : null, "New skin unlocked!", 0.0f, null);
 	}
 
 	public void UpdateChallengeButton()
