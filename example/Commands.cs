@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The typed commands of the example, one per line; the tests drive the game through the same
@@ -187,14 +188,26 @@ public static class Commands
 			sb.AppendFormat(CultureInfo.InvariantCulture, " score={0} best={1}", (int)info.Score, info.BestScore);
 		if (player != null)
 		{
-			sb.AppendFormat(CultureInfo.InvariantCulture, " track={0} ({1:0}%) x={2:0.00}", player.Track, player.spline.clampedPercent * 100f, player.ball.transform.localPosition.x);
+			sb.AppendFormat(CultureInfo.InvariantCulture, " track={0} ({1:0}%) x={2:0.00} speed={3:0.0}", player.Track, player.spline.clampedPercent * 100f, player.ball.transform.localPosition.x, player.spline.followSpeed);
 			sb.Append(player.IsLive ? "" : " dead");
+			if (GameLogic.gameMode == GameMode.RACE && RaceManager.Instance != null)
+				sb.AppendFormat(" rank={0}/{1} stage={2}", player.Rank, RaceManager.Instance.aiList.Count + 1, RaceManager.Instance.curStageId);
 		}
 		if (info != null)
 			sb.AppendFormat(CultureInfo.InvariantCulture, " coins={0} stars={1} lives={2}", info.Coin, info.Star, info.ReviveLife);
 		if (player != null)
 			sb.Append(" colour=" + player.sphere.tag);
+		if (SkinManager.Instance != null)
+			sb.AppendFormat(CultureInfo.InvariantCulture, " skin={0} tail={1} road={2}", SkinManager.Instance.skinId, TailManager.Instance.tailId, RoadManager.Instance.roadId);
+		if (UI.Instance != null && UI.Instance.noticePopup.gameObject.activeSelf)
+			sb.Append(" notice=\"" + UI.Instance.noticePopup.text.text + "\"");
+		if (UI.Instance != null && UI.Instance.challengeFail.gameObject.activeSelf && UI.Instance.challengeFail.textFail.text.Length > 0)
+			sb.Append(" fail=\"" + UI.Instance.challengeFail.textFail.text + "\"");
 		sb.Append(" screens=" + ActiveScreens());
+		GrayScale gray = Camera.main != null ? Camera.main.GetComponent<GrayScale>() : null;
+		if (gray != null && gray.enabled && gray.ScaleAmount > 0f)
+			sb.Append(" grayscale");
+		sb.Append(Effects());
 
 		foreach (string log in Host.Logs)
 			sb.Append("\n  " + log);
@@ -217,5 +230,23 @@ public static class Commands
 				names.Add(c.name);
 		}
 		return names.Count == 0 ? "none" : string.Join(",", names);
+	}
+
+	// The text effects showing (alerts, "ROAD n", points): each clone's name without "Fx", and its texts.
+	static string Effects()
+	{
+		var names = new List<string>();
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			if (t.parent != null || !t.name.StartsWith("Fx") || !t.name.EndsWith("(Clone)") || !t.gameObject.activeInHierarchy)
+				continue;
+			var texts = new List<string>();
+			foreach (Text text in t.GetComponentsInChildren<Text>())
+				if (!string.IsNullOrEmpty(text.text))
+					texts.Add(text.text);
+			string name = t.name.Substring(2, t.name.Length - "Fx(Clone)".Length);
+			names.Add(texts.Count == 0 ? name : name + "(\"" + string.Join(" ", texts) + "\")");
+		}
+		return names.Count == 0 ? "" : " fx=" + string.Join(",", names);
 	}
 }

@@ -21,7 +21,7 @@ public static class Scene
 
 	// Prefab originals live under an inactive holder, so they take no messages, as assets.
 	static GameObject prefabs;
-	static SplineComputer mapColors, mapGimmicks;
+	static SplineComputer mapColors, mapGimmicks, mapClassic, mapSpeed, mapRace, mapEndless;
 	static SplineComputer[] wordMaps;
 	static GameObject[] balls, combos, jumpBoxes, goalLines, letters, textFx;
 	static GameObject ballLR, comboLR, levelJump, guideArrow, fxSpark;
@@ -110,7 +110,10 @@ public static class Scene
 		cam.tag = "MainCamera";
 		cam.transform.localPosition = new Vector3(0f, 4f, -8f);
 		cam.AddComponent<Camera>();
-		cam.AddComponent<GrayScale>();
+		// The pause screen's grayscale effect, off until a pause turns it up.
+		GrayScale gray = cam.AddComponent<GrayScale>();
+		gray.CustomShader = Shader.Find("GrayScale");
+		gray.ScaleAmount = 0f;
 		return go;
 	}
 
@@ -151,10 +154,10 @@ public static class Scene
 		stage.endless_gate1_3 = Maps(mapColors);
 		stage.endless_gate1_4 = Maps(mapColors);
 		stage.endless_gate1_5 = Maps(mapColors);
-		stage.endless_gate2_1 = Maps(mapGimmicks);
-		stage.endless_gate2_2 = Maps(mapGimmicks);
-		stage.endless_gate2_3 = Maps(mapGimmicks);
-		stage.endless_gate2_4 = Maps(mapGimmicks);
+		stage.endless_gate2_1 = Maps(mapEndless);
+		stage.endless_gate2_2 = Maps(mapEndless);
+		stage.endless_gate2_3 = Maps(mapEndless);
+		stage.endless_gate2_4 = Maps(mapEndless);
 		stage.endless_coin1_1 = Maps(mapGimmicks);
 		stage.endless_coin1_2 = Maps(mapColors);
 		stage.endless_coin1_3 = Maps(mapGimmicks);
@@ -249,6 +252,14 @@ public static class Scene
 			s.minimap = s.minimap_test = minimap;
 		});
 		ui.ingame.raceCurrentPosNew.gameObject.AddComponent<Canvas>();
+		// The race progress bar runs from the start anchor to the goal anchor.
+		ui.ingame.raceCurrentPosFrom.rectTransform.localPosition = ui.ingame.raceCurrentPosFromNew.rectTransform.localPosition = new Vector3(-250f, 0f, 0f);
+		ui.ingame.raceCurrentPosTo.rectTransform.localPosition = ui.ingame.raceCurrentPosToNew.rectTransform.localPosition = new Vector3(250f, 0f, 0f);
+		ui.ingame.panelRaceMode.SetActive(false);
+		ui.ingame.panelRaceModeNew.SetActive(false);
+		// The challenge modes' panels start hidden; Show turns on the one of the mode.
+		foreach (GameObject panel in new[] { ui.ingame.panelSpeedMode, ui.ingame.panelWordMode, ui.ingame.panelStageMode, ui.ingame.panelTapToStart })
+			panel.SetActive(false);
 		ui.end = MakeScreen<UIEnd>("End", t);
 		ui.tutorial = MakeScreen<UITutorial>("Tutorial", t);
 		ui.pause = MakeScreen<UIPause>("Pause", t);
@@ -273,6 +284,15 @@ public static class Scene
 		ui.challengeReady = ui.challengeReadyNew = MakeScreen<UIChallengeReady>("ChallengeReady", t);
 		ui.challengeComplete = MakeScreen<UIChallengeComplete>("ChallengeComplete", t);
 		ui.challengeFail = MakeScreen<UIChallengeFail>("ChallengeFail", t);
+		// Parts that only some modes show start hidden.
+		ui.challengeComplete.panelTapToContinue.SetActive(false);
+		ui.challengeFail.panelStageMode.SetActive(false);
+		ui.challengeFail.textPlusSec.gameObject.SetActive(false);
+		ui.challengeFail.textRaceRank.gameObject.SetActive(false);
+		ui.challengeFail.textRaceRankTh.gameObject.SetActive(false);
+		ui.challengeFail.textRaceSubject.gameObject.SetActive(false);
+		ui.challengeComplete.panelRaceComplete.SetActive(false);
+		ui.challengeComplete.panelRaceFailOnComplete.SetActive(false);
 		ui.challengeMap = ui.challengeMapMixed = ui.challengeMapNEW = ChallengeMap("ChallengeMap", t, GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.TWOTRACK);
 		ui.challengeMap_Race = ChallengeMap("ChallengeMapRace", t, GameMode.CLASSIC, GameMode.SPEED, GameMode.RACE, GameMode.WORD, GameMode.TWOTRACK);
 		ui.fade = MakeScreen<UIFade>("Fade", t);
@@ -317,10 +337,15 @@ public static class Scene
 
 		// Buttons whose handlers sit on the game controller's components.
 		Targets(ui.end, game.GetComponent<GameStateEnd>());
+		// The revive buttons, pressable only while the end screen offers a revive.
+		Targets(ui.end.panelRevive.transform, game.GetComponent<GameStateEnd>());
 		Targets(ui.pause, game.GetComponent<GameStateInGame>());
 		Targets(ui.ingame, game.GetComponent<GameStateInGame>(), game.GetComponent<StageModeManager>());
 		Targets(ui.challengeFail, game.GetComponent<GameLogic>(), game.GetComponent<GameStateEnd>(), game.GetComponent<RaceManager>());
 		Targets(ui.challengeComplete, game.GetComponent<GameLogic>(), game.GetComponent<RaceManager>());
+		// The shops' remove-ads and lives buttons start the same purchases as the ready and end screens.
+		Targets(ui.shopPopup, ui.ready, game.GetComponent<GameStateEnd>());
+		Targets(ui.newShopPopup, ui.ready, game.GetComponent<GameStateEnd>());
 		return go;
 	}
 
@@ -381,6 +406,8 @@ public static class Scene
 		button.mode = mode;
 		button.stageNumber = stage;
 		Fill(button);
+		// The cleared mark shows only once the stage is cleared.
+		button.imgCleared.SetActive(false);
 		return button;
 	}
 
@@ -522,13 +549,15 @@ public static class Scene
 		coinLR.obj = Trigger(P("Coin", coin.transform), "Untagged", 0.5f);
 		coinLR.obj.AddComponent<Coin>();
 
-		// Skins share the pooled prefabs; tails and roads are blank.
+		// Each skin has its own balls in its own material; the other pooled prefabs are shared, and
+		// tails and roads are blank.
 		GameObject holder = P("Skins");
 		skins = new SkinInfo[12];
 		for (int i = 0; i < skins.Length; i++)
 		{
 			SkinInfo s = skins[i] = holder.AddComponent<SkinInfo>();
-			s.ball1 = balls[0]; s.ball2 = balls[1]; s.ball3 = balls[2]; s.ball4 = balls[3];
+			GameObject[] own = SkinBalls(i + 1, holder.transform);
+			s.ball1 = own[0]; s.ball2 = own[1]; s.ball3 = own[2]; s.ball4 = own[3];
 			s.jumpbox1 = jumpBoxes[0]; s.jumpbox2 = jumpBoxes[1]; s.jumpbox3 = jumpBoxes[2]; s.jumpbox4 = jumpBoxes[3];
 			s.combo1 = combos[0]; s.combo2 = combos[1]; s.combo3 = combos[2]; s.combo4 = combos[3];
 			s.comboLR = comboLR;
@@ -607,6 +636,19 @@ public static class Scene
 		aiPrefab.textRank = New("Rank", ai.transform).AddComponent<TextMeshPro>();
 	}
 
+	// Copies of the pooled balls in the skin's material, e.g. "Skin2RedSphere".
+	static GameObject[] SkinBalls(int skin, Transform parent)
+	{
+		var own = new GameObject[balls.Length];
+		for (int i = 0; i < balls.Length; i++)
+		{
+			own[i] = UnityEngine.Object.Instantiate(balls[i], parent);
+			own[i].name = balls[i].name;
+			own[i].GetComponent<MeshRenderer>().sharedMaterial = Mat("Skin" + skin + balls[i].name);
+		}
+		return own;
+	}
+
 	static GameObject ListNode<T>(string name) where T : Component
 	{
 		GameObject node = UINew(name, prefabs.transform);
@@ -667,23 +709,106 @@ public static class Scene
 		gate.cubeR = Rendered(New("CubeR", gateSpot.transform));
 		BallRows(m, 48f, "Yellow", "Red", "Red");
 
-		// Word roads: the word's letters in red down the middle lane, green balls on the left.
+		// The endless second set (roads 11 on, no coins): a green jump box on the left lane before a
+		// red area, a combo ball, a group with no red ball to pass for the avoid bonus, and a sliding
+		// gate. Its ball groups hold their balls directly, so each ball is tied to the group's area.
+		mapEndless = NewMap("MapEndless", 72f, 2);
+		m = mapEndless.transform;
+		Transform boxes = Group(m, "JumpBoxGroup", 8f);
+		Spot(boxes, "Jump_Box_Green", "Green", -Lane);
+		Spot(boxes, "Jump_Box_Red", "Red", 0f);
+		Spot(boxes, "Jump_Box_Red", "Red", Lane);
+		area = Spot(m, "AreaGimmick", "Untagged", 0f, 20f).AddComponent<AreaGimmick>();
+		area.enabled = false;
+		area.color = BallLR.BallColor.RED;
+		Transform ballGroup = Group(m, "BallGroup", 28f);
+		Spot(ballGroup, "GreenSphere", "Green", -Lane);
+		Spot(ballGroup, "RedCombo", "Red", 0f);
+		Spot(ballGroup, "RedSphere", "Red", Lane);
+		ballGroup = Group(m, "BallGroup", 50f);
+		Spot(ballGroup, "GreenSphere", "Green", -Lane);
+		Spot(ballGroup, "GreenSphere", "Green", Lane);
+		gateSpot = Spot(m, "GateLR", "GateLR", 0f, 62f);
+		gate = gateSpot.AddComponent<Gate>();
+		gate.enabled = false;
+		gate.moveDuration = 1f;
+		gate.gate = Rendered(New("Gate", gateSpot.transform));
+		gate.cubeL = Rendered(New("CubeL", gateSpot.transform));
+		gate.cubeR = Rendered(New("CubeR", gateSpot.transform));
+
+
+		// Race road: the middle lane always holds the colour just jumped to, the left lane sometimes
+		// another, and the right lane no balls but two dash pads, too far apart for one dash to last
+		// until the next. Guides lie 12 apart, room for a rival to change lanes even while dashing.
+		mapRace = NewMap("MapRace", 120f, 1);
+		m = mapRace.transform;
+		JumpBoxes(m, 6f, "Red");
+		BallRows(m, 18f, "Yellow", "Red");
+		Spot(Group(m, "DashGroup", 30f), "Dash", "Untagged", Lane);
+		BallRows(m, 42f, "Red", "Red");
+		BallRows(m, 54f, "Yellow", "Red");
+		JumpBoxes(m, 66f, "Green");
+		BallRows(m, 78f, "Red", "Green");
+		Spot(Group(m, "DashGroup", 90f), "Dash", "Untagged", Lane);
+		BallRows(m, 102f, "Green", "Green");
+		BallRows(m, 114f, "Yellow", "Green");
+		Guides(mapRace, 120f);
+
+		// Classic road: red balls down the middle after a red jump box, green ones after a green jump
+		// box (a red-balls stage counts only the first half), yellow balls in the left lane.
+		mapClassic = NewMap("MapClassic", 60f, 1);
+		m = mapClassic.transform;
+		JumpBoxes(m, 2f, "Red");
+		Column(m, "RedSphere", 0f, 12f, 28f, 0.8f);
+		JumpBoxes(m, 32f, "Green");
+		Column(m, "GreenSphere", 0f, 42f, 58f, 0.8f);
+		Column(m, "YellowSphere", -Lane, 12f, 58f, 4f);
+
+		// Speed lap: dash pads down the middle lane keep the runner at one and a half times its
+		// speed; a lap run beside them takes longer than a first stage's time limit allows.
+		mapSpeed = NewMap("MapSpeed", 240f, 2);
+		Column(mapSpeed.transform, "Dash", 0f, 5f, 205f, 40f);
+
+		// Word roads: the word's letters, last first, in red down the middle lane, green balls on the
+		// left; a letter's flight to the word label ends before the next is reached.
 		wordMaps = new SplineComputer[Words.Length];
 		for (int i = 0; i < Words.Length; i++)
 		{
 			string word = Words[i];
-			wordMaps[i] = NewMap("MapWord" + word, 28f + word.Length * 8f, 1);
+			wordMaps[i] = NewMap("MapWord" + word, 2f + word.Length * 26f, 1);
 			m = wordMaps[i].transform;
 			JumpBoxes(m, 8f, "Red");
 			for (int n = 0; n < word.Length; n++)
 			{
-				Transform group = Group(m, "BallGroup", 18f + n * 8f);
+				Transform group = Group(m, "BallGroup", 18f + n * 26f);
 				Spot(Row(group, -Lane), "GreenSphere", "Green", 0f);
 				WordObject w = Spot(Row(group, 0f), "WordObject", "Red", 0f).AddComponent<WordObject>();
 				w.enabled = false;
-				w.character = word.Substring(n, 1);
+				w.character = word.Substring(word.Length - 1 - n, 1);
 				w.colorType = ColorType.RED;
 			}
+		}
+	}
+
+	/// <summary>
+	/// The race rivals' guides (the map's tagged children) each sit on the road with a positioner,
+	/// whose percent tells an AI it has passed the guide and may turn to the next one. A guide sits
+	/// just past its objects (they keep their place), so an AI leaves a lane only once clear of it.
+	/// </summary>
+	static void Guides(SplineComputer map, float length)
+	{
+		const float clear = 1.5f;
+		foreach (Transform child in map.transform)
+		{
+			if (child.CompareTag("Untagged"))
+				continue;
+			// Read before the positioner takes the computer, which places it at its percent.
+			double percent = (child.localPosition.z + clear) / length;
+			foreach (Transform part in child)
+				part.localPosition += new Vector3(0f, 0f, -clear);
+			SplinePositioner positioner = child.gameObject.AddComponent<SplinePositioner>();
+			positioner.computer = map;
+			positioner.SetPercent(percent);
 		}
 	}
 
@@ -719,6 +844,14 @@ public static class Scene
 			Spot(group, "Jump_Box_" + color, color, i * Lane);
 	}
 
+	// A group of one kind of object in a lane, every step from z to zEnd.
+	static void Column(Transform map, string name, float x, float z, float zEnd, float step)
+	{
+		Transform group = Group(map, "BallGroup", z);
+		for (int i = 0; i <= Mathf.RoundToInt((zEnd - z) / step); i++)
+			Spot(group, name, name == "Dash" ? "Untagged" : name.Replace("Sphere", ""), x, i * step);
+	}
+
 	// A ball group of three rows (left, middle, right), one ball each.
 	static void BallRows(Transform map, float z, params string[] colors)
 	{
@@ -751,17 +884,17 @@ public static class Scene
 	{
 		classicStages = new SplineComputer[15];
 		for (int i = 0; i < classicStages.Length; i++)
-			classicStages[i] = i % 2 == 0 ? mapColors : mapGimmicks;
+			classicStages[i] = mapClassic;
 
 		GameObject holder = P("SpeedStages");
 		speedStages = new SpeedStageInfo[15];
 		for (int i = 0; i < speedStages.Length; i++)
 		{
 			speedStages[i] = holder.AddComponent<SpeedStageInfo>();
-			speedStages[i].stageList = new[] { mapColors, mapGimmicks };
+			speedStages[i].stageList = new[] { mapSpeed };
 		}
 
-		raceStages = Stages("RaceStages", 30, 3, 65);
+		raceStages = Stages("RaceStages", 30, 3, 65, mapRace);
 		twoTrackStages = Stages("TwoTrackStages", 15, 2, 70);
 		stageModeStages = Stages("StageModeStages", 15, 2, 70);
 
@@ -776,8 +909,8 @@ public static class Scene
 		}
 	}
 
-	// count stages of `length` roads each, alternating the two map prefabs.
-	static StageInfo[] Stages(string name, int count, int length, int speed)
+	// count stages of `length` roads each, alternating the two map prefabs, or all of the one given.
+	static StageInfo[] Stages(string name, int count, int length, int speed, SplineComputer map = null)
 	{
 		GameObject holder = P(name);
 		var list = new StageInfo[count];
@@ -786,7 +919,7 @@ public static class Scene
 			list[i] = holder.AddComponent<StageInfo>();
 			list[i].stageList = new SplineComputer[length];
 			for (int n = 0; n < length; n++)
-				list[i].stageList[n] = n % 2 == 0 ? mapColors : mapGimmicks;
+				list[i].stageList[n] = map != null ? map : n % 2 == 0 ? mapColors : mapGimmicks;
 			list[i].speed = speed;
 		}
 		return list;

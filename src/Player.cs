@@ -295,10 +295,12 @@ public class Player : MonoBehaviour
 		}
 	}
 
+	/// <summary>A dead runner (a race rival when the player revives) stays stopped.</summary>
 	public void SetSpeed(int speed)
 	{
 		curSpeed = speed;
-		spline.followSpeed = speed * SpeedScale;
+		if (IsLive)
+			spline.followSpeed = speed * SpeedScale;
 	}
 
 	public void SetNormalSpeed()
@@ -325,6 +327,9 @@ public class Player : MonoBehaviour
 		.AppendCallback(() =>
 		{
 			seqSpeedUp = null;
+			// A road reached during the dash has raised the speed meanwhile.
+			if (IsLive)
+				spline.followSpeed = curSpeed * SpeedScale;
 		});
 	}
 

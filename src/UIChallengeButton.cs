@@ -62,6 +62,10 @@ public class UIChallengeButton : MonoBehaviour
     {
         MonoSingleton<SoundFx>.Instance.PlayClick();
 
-        MonoSingleton<UI>.Instance.challengeMapStartPopup.ShowChallengeMap(mode, stageNumber, buttonNumber);
+        // A button of the open challenge list opens the list's popup, whose yes also closes the list.
+        if (MonoSingleton<UI>.Instance.challenge.gameObject.activeSelf)
+            MonoSingleton<UI>.Instance.challengeStartPopup.Show(mode, stageNumber, buttonNumber);
+        else
+            MonoSingleton<UI>.Instance.challengeMapStartPopup.ShowChallengeMap(mode, stageNumber, buttonNumber);
     }
 }

@@ -110,6 +110,13 @@ public class UIReady : MonoBehaviour
 		UI.Instance.noticePopup.Show(string.Format("You gain {0} coins.", coinPacks[index]), null, null);
 	}
 
+	// The remove-ads button; billing reports the result to IAPPurchase.
+	public void OnNoAds()
+	{
+		MonoSingleton<SoundFx>.Instance.PlayClick();
+		VoodooSauce.Purchase(IAPPurchase.productId1);
+	}
+
 	// Starts an endless run (the tutorial, once, is shown by the in-game state).
 	public void OnPlay()
 	{

@@ -22,7 +22,9 @@ static class GameTest
 		GameStateReady.bShowFade = false;
 		GameLogic.gameMode = GameMode.ENDLESS;
 		GameInfo.TryChallengeCounter = 0;
+		GameInfo.PlayCount = 0;
 		UIChallenge.prevStageId = 0;
+		UIChallenge.curChallengeIndex = 0;
 		StageModeManager.bClearLastGame = false;
 		Host.Echo = false;
 		Host.Logs.Clear();
