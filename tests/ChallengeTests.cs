@@ -10,13 +10,6 @@ public class ChallengeTests
 	static UI Ui { get { return UI.Instance; } }
 	static GameInfo Info { get { return GameInfo.Instance; } }
 
-	// A fresh install, the challenge list on its first page.
-	static void Start()
-	{
-		UIChallenge.curChallengeIndex = 0;
-		GameTest.Start();
-	}
-
 	// The ready panel's tap, then the first run's tutorial.
 	static void Go()
 	{
@@ -58,7 +51,7 @@ public class ChallengeTests
 	[Fact]
 	public void ClassicFromTheMapIsClearedAndTheMapMovesOn()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnChallenge", "wait 0.5");
 		Assert.Same(Ui.challengeMap.buttons[0], Ui.challengeMap.GetCurrentStageButton());
 		Assert.False(Ui.challengeMap.buttons[0].imgCleared.activeSelf);
@@ -94,7 +87,7 @@ public class ChallengeTests
 	[InlineData(4, 0)]
 	public void ClassicTypesScoreTheirOwnWay(int stage, int halves)
 	{
-		Start();
+		GameTest.Start();
 		PlayFromList("ClassicButton" + stage);
 		Assert.True(Until(() => Player.Instance.Track == 2, 10f));
 
@@ -109,7 +102,7 @@ public class ChallengeTests
 	[Fact]
 	public void ClassicTimeRunsOutAndAReviveRestartsTheClock()
 	{
-		Start();
+		GameTest.Start();
 		PlayFromList("ClassicButton3");
 		Assert.Equal("Score 230 points \nin less than 30s", Ui.challengeReady.textDesc.text);
 		GameTest.Run("drag 150");	// the right lane holds no balls
@@ -127,7 +120,7 @@ public class ChallengeTests
 	[Fact]
 	public void SpeedLapsEndWithTheFinalLap()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnChallenge", "wait 0.5", "press ChallengeMapButton2 OnSelect", "wait 0.5");
 		Assert.Equal("Speed 1", Ui.challengeMapStartPopup.title.text);
 		Assert.True(Ui.challengeMapStartPopup.raceBtn.activeSelf);
@@ -151,7 +144,7 @@ public class ChallengeTests
 	[Fact]
 	public void SpeedTimeLimitAndAReviveAddsFiveSeconds()
 	{
-		Start();
+		GameTest.Start();
 		PlayFromMap(2);
 		GameTest.Run("drag 150");
 
@@ -169,7 +162,7 @@ public class ChallengeTests
 	[Fact]
 	public void WordLettersAreTakenInAnyOrder()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnChallenge", "wait 0.5", "press ChallengeMapButton3 OnSelect", "wait 0.5");
 		Assert.Equal("Word 1", Ui.challengeMapStartPopup.title.text);
 		Assert.Equal("RED", Ui.challengeMapStartPopup.wordSubTitle.text);
@@ -200,7 +193,7 @@ public class ChallengeTests
 	[Fact]
 	public void TwoTrackCompletesPastTheLastSection()
 	{
-		Start();
+		GameTest.Start();
 		PlayFromMap(4);
 		Assert.True(Until(Completed, 15f));
 		Assert.Equal(TwoTrackManager.Instance.GetStageListLength() + 1, Player.Instance.Track);
@@ -215,7 +208,7 @@ public class ChallengeTests
 	[Fact]
 	public void StageModeCarriesTheScoreBetweenClearedLevels()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnStageMode", "wait 0.5", "press Tutorial OnOk", "wait 3");
 		Assert.Equal(GameMode.STAGEMODE, GameLogic.gameMode);
 		Assert.Equal("1", Ui.ingame.textStageModeFrom.text);
@@ -258,7 +251,7 @@ public class ChallengeTests
 	[InlineData("OnReviveByCoin", 0, 9, false)]
 	public void FailRevivesOncePerRunThenGoesBackToTheMap(string revive, int lives, int coins, bool revived)
 	{
-		Start();
+		GameTest.Start();
 		Info.ReviveLife = lives;
 		Info.Coin = coins;
 		PlayFromMap(1);
@@ -295,7 +288,7 @@ public class ChallengeTests
 	[Fact]
 	public void ChallengeListShowsCountsAndMarksPagesSeen()
 	{
-		Start();
+		GameTest.Start();
 		PlayerPrefs.SetInt("SPEED_2", 1);	// a saved clear
 		Assert.True(Ui.ready.challengeBadge.activeSelf);
 

@@ -10,13 +10,6 @@ public class ShopTests
 	static UI Ui { get { return UI.Instance; } }
 	static GameInfo Info { get { return GameInfo.Instance; } }
 
-	// PlayCount is static, and once above 0 the next start counts a play day (a daily skin).
-	static void Start(string cohort = null)
-	{
-		GameInfo.PlayCount = 0;
-		GameTest.Start(cohort);
-	}
-
 	static string Notice()
 	{
 		return Ui.noticePopup.gameObject.activeSelf ? Ui.noticePopup.text.text : null;
@@ -42,7 +35,7 @@ public class ShopTests
 	[Fact]
 	public void UnlockedSkinIsAppliedOnExitWithItsPools()
 	{
-		Start();
+		GameTest.Start();
 		PlayerPrefs.SetInt(GameInfo.STAT_PLAYGAMES, 5);	// skin 3: "Play 5 games"
 		GameTest.Run("press Ready OnSkin", "wait 0.5");
 		Assert.Equal("2", Ui.skin.curCount.text);
@@ -63,7 +56,7 @@ public class ShopTests
 	[Fact]
 	public void LockedSkinShowsItsConditionAndHiddenOnesTheirDay()
 	{
-		Start();
+		GameTest.Start();
 		PlayerPrefs.SetInt(GameInfo.STAT_PLAYGAMES, 2);
 		GameTest.Run("press Ready OnSkin", "wait 0.5", "press SkinButton#3 OnSelect");
 		UISkinConditionPopup popup = Ui.skinPopup;
@@ -87,7 +80,7 @@ public class ShopTests
 	[InlineData(null, false)]
 	public void DailySkinIsEarnedOnItsDayAndAnnouncedInItsCohort(string cohort, bool popup)
 	{
-		Start(cohort);
+		GameTest.Start(cohort);
 		PlayAndGoMain();	// the next start counts play day 1
 		GameTest.Run("press Ready OnSkin", "wait 0.5");
 		UISkinButton day1 = Node<UISkinButton>(Ui.skin, 9);
@@ -107,7 +100,7 @@ public class ShopTests
 	[InlineData("ADD_WHEEL_OF_FORTUNE")]
 	public void LockedTailIsBoughtSelectedAndWornByTheRunner(string cohort)
 	{
-		Start(cohort);
+		GameTest.Start(cohort);
 		SkinTable tail = TailManager.Instance.GetTable(2);
 		int price = tail.value;
 		GameTest.Run("press Ready OnSkin", "wait 0.5", "press Skin OnTail", "wait 0.5", "press TailButton#2 OnSelect", "press BuySkinPopup OnYes", "wait 0.5");
@@ -129,7 +122,7 @@ public class ShopTests
 	[Fact]
 	public void UnlockedRoadIsAppliedToTheMaps()
 	{
-		Start();
+		GameTest.Start();
 		PlayerPrefs.SetInt(GameInfo.STAT_PLAYGAMES, 10);	// road 3: "Play 10 games"
 		GameTest.Run("press Ready OnSkin", "wait 0.5", "press Skin OnRoad", "press RoadButton#2 OnSelect");
 		Assert.Equal("Score 50 points", Ui.skinPopup.desc.text);
@@ -144,7 +137,7 @@ public class ShopTests
 	[Fact]
 	public void ShopPurchasesGoToBillingAndFail()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnShop", "wait 0.5");
 		Assert.True(Ui.shopPopup.gameObject.activeSelf);
 		Assert.Equal("", Ui.shopPopup.prices[0].text);
@@ -161,7 +154,7 @@ public class ShopTests
 	[Fact]
 	public void ShopGivesCoinsForAVideoAndAHeartFor500Coins()
 	{
-		Start("REDO_IAP_SHOP");
+		GameTest.Start("REDO_IAP_SHOP");
 		GameTest.Run("press Ready OnShop", "wait 0.5", "press NewShop On500CoinWithAd");
 		Assert.Equal(500, Info.Coin);
 		Assert.Equal("500", Ui.ready.textCoin.text);
@@ -178,7 +171,7 @@ public class ShopTests
 	[Fact]
 	public void CompletedPurchasesGrantWhatTheyBuy()
 	{
-		Start();
+		GameTest.Start();
 		IAPPurchase iap = Object.FindObjectOfType<IAPPurchase>();
 		iap.OnPurchaseComplete(IAPPurchase.productId1);
 		Assert.True(VoodooSauce.IsPremium());
@@ -197,7 +190,7 @@ public class ShopTests
 	[Fact]
 	public void WheelGivesTheSlotItsRatesPick()
 	{
-		Start("ADD_WHEEL_OF_FORTUNE");
+		GameTest.Start("ADD_WHEEL_OF_FORTUNE");
 		UIWheelOfFortune wheel = Ui.wheelOfFortune;
 		foreach (CoinInfo slot in wheel.coinInfos)
 			slot.rate = 0;
@@ -218,7 +211,7 @@ public class ShopTests
 	[Fact]
 	public void ChallengesAreOfferedAfterThreeEndlessRuns()
 	{
-		Start();
+		GameTest.Start();
 		PlayAndGoMain();
 		PlayAndGoMain();
 		Assert.False(Ui.tryChallengePopup.gameObject.activeSelf);
@@ -232,7 +225,7 @@ public class ShopTests
 	[Fact]
 	public void SkinEarnedInARunIsAnnouncedOnce()
 	{
-		Start();
+		GameTest.Start();
 		PlayerPrefs.SetInt(GameInfo.STAT_PLAYGAMES, 4);	// this run earns skin 3
 		GameTest.Play();
 		for (int i = 0; i < 100 && Info.Score == 0; i++)
@@ -250,7 +243,7 @@ public class ShopTests
 	[Fact]
 	public void BackClosesTheTopPopup()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnShop", "press Shop OnBuyHeartWithCoin", "wait 0.5");
 		Assert.Equal("Not enough coin.", Notice());
 
@@ -272,7 +265,7 @@ public class ShopTests
 	[InlineData("OnRace 1", "ChallengeReady", GameMode.RACE)]
 	public void ReadyTapsOpenTheirScreens(string tap, string screen, GameMode mode)
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready " + tap, "wait 0.5");
 		Assert.True(Showing(screen));
 		Assert.Equal(mode, GameLogic.gameMode);
@@ -281,7 +274,7 @@ public class ShopTests
 	[Fact]
 	public void ReadySwitchesSoundAndVibrationAndShowsTheLeaderboard()
 	{
-		Start();
+		GameTest.Start();
 		GameTest.Run("press Ready OnLeaderboard");
 		Assert.Contains(Host.Logs, l => l.StartsWith("leaderboard"));
 		GameTest.Run("press Ready OnSound", "press Ready OnVibrate");
@@ -298,7 +291,7 @@ public class ShopTests
 	[Fact]
 	public void UnlockRules()
 	{
-		Start();
+		GameTest.Start();
 		// Bought: free at price 0, otherwise locked until paid, and never announced.
 		Assert.True(TailManager.Instance.GetTable(1).IsUnlocked());
 		SkinTable tail = TailManager.Instance.GetTable(2);
