@@ -215,7 +215,7 @@ public static class Commands
 		return sb.ToString();
 	}
 
-	// The UI's screens and popups that are showing, by object name (not its canvas or effect).
+	// The UI's screens and popups that are showing, by object name.
 	static string ActiveScreens()
 	{
 		UI ui = UI.Instance;
@@ -226,7 +226,7 @@ public static class Commands
 		foreach (FieldInfo f in typeof(UI).GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			MonoBehaviour c = f.GetValue(ui) as MonoBehaviour;
-			if (c != null && !(c is UIEffect) && c.gameObject.activeInHierarchy && !names.Contains(c.name))
+			if (c != null && c.gameObject.activeInHierarchy && !names.Contains(c.name))
 				names.Add(c.name);
 		}
 		return names.Count == 0 ? "none" : string.Join(",", names);

@@ -166,7 +166,6 @@ public static class Scene
 
 		stage.goalline = goalLines;
 		stage.guideArrow = guideArrow;
-		stage.stageModeList = stageModeStages;
 		stage.minimaps = New("Minimaps", go.transform);
 		stage.minimapList = new SplineComputer[2];
 		for (int i = 0; i < stage.minimapList.Length; i++)
@@ -185,16 +184,7 @@ public static class Scene
 	// The start road: a short map with no placeholders.
 	static SplineComputer Origin(string name, Transform parent)
 	{
-		GameObject go = New(name, parent);
-		SplineComputer spline = Spline(go, 20f);
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<PathGenerator>().size = 6.5f;
-		Map map = go.AddComponent<Map>();
-		map.line = Mat("Line");
-		map.minimapId = 1;
-		map.roadWidth = 1.8f;
-		map.laneCount = 3;
-		return spline;
+		return Road(New(name, parent), 20f, 1).GetComponent<SplineComputer>();
 	}
 
 	static GameObject BuildObjectManager()
@@ -263,7 +253,7 @@ public static class Scene
 		ui.end = MakeScreen<UIEnd>("End", t);
 		ui.tutorial = MakeScreen<UITutorial>("Tutorial", t);
 		ui.pause = MakeScreen<UIPause>("Pause", t);
-		ui.skin = ui.skinTest = ListScreen<UISkin>("Skin", t, skinNode);
+		ui.skin = ListScreen<UISkin>("Skin", t, skinNode);
 		ui.road = ListScreen<UIRoad>("Road", t, roadNode);
 		ui.tail = ListScreen<UITail>("Tail", t, tailNode);
 		ui.challenge = MakeScreen<UIChallenge>("Challenge", t, s =>
@@ -285,15 +275,11 @@ public static class Scene
 		ui.challengeComplete = MakeScreen<UIChallengeComplete>("ChallengeComplete", t);
 		ui.challengeFail = MakeScreen<UIChallengeFail>("ChallengeFail", t);
 		// Parts that only some modes show start hidden.
-		ui.challengeComplete.panelTapToContinue.SetActive(false);
-		ui.challengeFail.panelStageMode.SetActive(false);
-		ui.challengeFail.textPlusSec.gameObject.SetActive(false);
-		ui.challengeFail.textRaceRank.gameObject.SetActive(false);
-		ui.challengeFail.textRaceRankTh.gameObject.SetActive(false);
-		ui.challengeFail.textRaceSubject.gameObject.SetActive(false);
-		ui.challengeComplete.panelRaceComplete.SetActive(false);
-		ui.challengeComplete.panelRaceFailOnComplete.SetActive(false);
-		ui.challengeMap = ui.challengeMapMixed = ui.challengeMapNEW = ChallengeMap("ChallengeMap", t, GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.TWOTRACK);
+		UIChallengeFail fail = ui.challengeFail;
+		foreach (GameObject part in new[] { ui.challengeComplete.panelTapToContinue, ui.challengeComplete.panelRaceComplete, ui.challengeComplete.panelRaceFailOnComplete,
+			fail.panelStageMode, fail.textPlusSec.gameObject, fail.textRaceRank.gameObject, fail.textRaceRankTh.gameObject, fail.textRaceSubject.gameObject })
+			part.SetActive(false);
+		ui.challengeMap = ui.challengeMapNEW = ChallengeMap("ChallengeMap", t, GameMode.CLASSIC, GameMode.SPEED, GameMode.WORD, GameMode.TWOTRACK);
 		ui.challengeMap_Race = ChallengeMap("ChallengeMapRace", t, GameMode.CLASSIC, GameMode.SPEED, GameMode.RACE, GameMode.WORD, GameMode.TWOTRACK);
 		ui.fade = MakeScreen<UIFade>("Fade", t);
 		ui.wheelOfFortune = MakeScreen<UIWheelOfFortune>("Wheel", t, s =>
@@ -313,15 +299,10 @@ public static class Scene
 		});
 
 		ui.noticePopup = MakeScreen<MsgBox>("Notice", t);
-		ui.msgPopup = MakeScreen<MsgBox>("MsgBox", t);
-		ui.ratePopup = MakeScreen<MsgBox>("RatePopup", t);
 		ui.skinPopup = MakeScreen<UISkinConditionPopup>("SkinPopup", t);
 		ui.buySkinPopup = MakeScreen<UISkinConditionPopup>("BuySkinPopup", t);
-		ui.skinAlarmPopup = ui.skinAlarmPopupTest = MakeScreen<UISkinConditionPopup>("SkinAlarmPopup", t);
 		ui.challengeStartPopup = MakeScreen<UIPopupChallengeStart>("ChallengeStartPopup", t);
 		ui.challengeMapStartPopup = MakeScreen<UIPopupChallengeStart>("ChallengeMapStartPopup", t);
-		ui.buyHeartPopup = MakeScreen<UIPopupBuyHeart>("BuyHeartPopup", t);
-		ui.buyCoinPopup = MakeScreen<UIPopupBuyCoin>("BuyCoinPopup", t);
 		ui.dailyHiddenSkinPopup = MakeScreen<UIPopupDailyHiddenSkin>("DailyHiddenSkinPopup", t, s =>
 		{
 			s.skin = Many<Image>(s.transform, "Skin", 4);
@@ -333,7 +314,6 @@ public static class Scene
 		ui.shopPopup = MakeScreen<UIShopPopup>("Shop", t, Shop);
 		ui.newShopPopup = MakeScreen<UIShopPopup>("NewShop", t, Shop);
 		ui.noticeBanner = MakeScreen<UINotice>("NoticeBanner", t);
-		Fill(ui);
 
 		// Buttons whose handlers sit on the game controller's components.
 		Targets(ui.end, game.GetComponent<GameStateEnd>());
@@ -353,8 +333,6 @@ public static class Scene
 	{
 		shop.prices = Many<Text>(shop.transform, "Price", 2);
 		shop.newShopPrices = Many<TextMeshProUGUI>(shop.transform, "NewPrice", 2);
-		shop.btnGems = new GameObject[0];
-		shop.btnCoins = new GameObject[0];
 	}
 
 	static void Targets(Component screen, params Component[] targets)
@@ -538,11 +516,6 @@ public static class Scene
 		area.obj = Trigger(P("Area", areaGimmick.transform), "Red", 1.4f);
 		area.obj.GetComponent<MeshRenderer>().sharedMaterials = new[] { Mat("AreaBase"), Mat("AreaColor") };
 		area.obj.AddComponent<AreaGimmickTrigger>();
-		area.red = Mat("AreaRed");
-		area.blue = Mat("AreaBlue");
-		area.green = Mat("AreaGreen");
-		area.yellow = Mat("AreaYellow");
-		area.purple = Mat("AreaPurple");
 
 		coin = P("CoinLR");
 		CoinLR coinLR = coin.AddComponent<CoinLR>();
@@ -694,19 +667,11 @@ public static class Scene
 		mapGimmicks = NewMap("MapGimmicks", 60f, 2);
 		m = mapGimmicks.transform;
 		JumpBoxes(m, 8f, "Red");
-		AreaGimmick area = Spot(m, "AreaGimmick", "Untagged", 0f, 18f).AddComponent<AreaGimmick>();
-		area.enabled = false;
-		area.color = BallLR.BallColor.RED;
+		RedArea(m, 18f);
 		CoinLR coinSpot = Spot(m, "CoinLR", "Untagged", 0f, 28f).AddComponent<CoinLR>();
 		coinSpot.enabled = false;
 		coinSpot.moveDuration = 0f;
-		GameObject gateSpot = Spot(m, "GateLR", "GateLR", 0f, 38f);
-		Gate gate = gateSpot.AddComponent<Gate>();
-		gate.enabled = false;
-		gate.moveDuration = 0f;
-		gate.gate = Rendered(New("Gate", gateSpot.transform));
-		gate.cubeL = Rendered(New("CubeL", gateSpot.transform));
-		gate.cubeR = Rendered(New("CubeR", gateSpot.transform));
+		GateSpot(m, 38f, 0f);
 		BallRows(m, 48f, "Yellow", "Red", "Red");
 
 		// The endless second set (roads 11 on, no coins): a green jump box on the left lane before a
@@ -718,9 +683,7 @@ public static class Scene
 		Spot(boxes, "Jump_Box_Green", "Green", -Lane);
 		Spot(boxes, "Jump_Box_Red", "Red", 0f);
 		Spot(boxes, "Jump_Box_Red", "Red", Lane);
-		area = Spot(m, "AreaGimmick", "Untagged", 0f, 20f).AddComponent<AreaGimmick>();
-		area.enabled = false;
-		area.color = BallLR.BallColor.RED;
+		RedArea(m, 20f);
 		Transform ballGroup = Group(m, "BallGroup", 28f);
 		Spot(ballGroup, "GreenSphere", "Green", -Lane);
 		Spot(ballGroup, "RedCombo", "Red", 0f);
@@ -728,14 +691,7 @@ public static class Scene
 		ballGroup = Group(m, "BallGroup", 50f);
 		Spot(ballGroup, "GreenSphere", "Green", -Lane);
 		Spot(ballGroup, "GreenSphere", "Green", Lane);
-		gateSpot = Spot(m, "GateLR", "GateLR", 0f, 62f);
-		gate = gateSpot.AddComponent<Gate>();
-		gate.enabled = false;
-		gate.moveDuration = 1f;
-		gate.gate = Rendered(New("Gate", gateSpot.transform));
-		gate.cubeL = Rendered(New("CubeL", gateSpot.transform));
-		gate.cubeR = Rendered(New("CubeR", gateSpot.transform));
-
+		GateSpot(m, 62f, 1f);
 
 		// Race road: the middle lane always holds the colour just jumped to, the left lane sometimes
 		// another, and the right lane no balls but two dash pads, too far apart for one dash to last
@@ -814,19 +770,23 @@ public static class Scene
 
 	static SplineComputer NewMap(string name, float length, int minimapId)
 	{
-		GameObject go = P(name);
-		SplineComputer spline = Spline(go, length);
+		Map map = Road(P(name), length, minimapId);
+		map.levelJumpPrefab = levelJump;
+		return map.GetComponent<SplineComputer>();
+	}
+
+	// A three-lane road of half-width 1.8 on a straight spline.
+	static Map Road(GameObject go, float length, int minimapId)
+	{
+		Spline(go, length);
 		go.AddComponent<MeshRenderer>();
 		go.AddComponent<PathGenerator>().size = 6.5f;
 		Map map = go.AddComponent<Map>();
 		map.line = Mat("Line");
-		map.boxbase = Mat("BoxBase");
-		map.boxline = Mat("BoxLine");
-		map.levelJumpPrefab = levelJump;
 		map.minimapId = minimapId;
 		map.roadWidth = 1.8f;
 		map.laneCount = 3;
-		return spline;
+		return map;
 	}
 
 	// A straight spline along local +z.
@@ -835,6 +795,26 @@ public static class Scene
 		SplineComputer spline = go.AddComponent<SplineComputer>();
 		spline.SetPoints(new[] { new SplinePoint(Vector3.zero), new SplinePoint(new Vector3(0f, 0f, length * 0.5f)), new SplinePoint(new Vector3(0f, 0f, length)) }, SplineComputer.Space.Local);
 		return spline;
+	}
+
+	// A red colour area across the road.
+	static void RedArea(Transform map, float z)
+	{
+		AreaGimmick area = Spot(map, "AreaGimmick", "Untagged", 0f, z).AddComponent<AreaGimmick>();
+		area.enabled = false;
+		area.color = BallLR.BallColor.RED;
+	}
+
+	// A gate spot whose opening slides for moveDuration seconds (0: it stays put).
+	static void GateSpot(Transform map, float z, float moveDuration)
+	{
+		GameObject spot = Spot(map, "GateLR", "GateLR", 0f, z);
+		Gate gate = spot.AddComponent<Gate>();
+		gate.enabled = false;
+		gate.moveDuration = moveDuration;
+		gate.gate = Rendered(New("Gate", spot.transform));
+		gate.cubeL = Rendered(New("CubeL", spot.transform));
+		gate.cubeR = Rendered(New("CubeR", spot.transform));
 	}
 
 	static void JumpBoxes(Transform map, float z, string color)

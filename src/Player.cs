@@ -210,17 +210,10 @@ public class Player : MonoBehaviour
 		lastPointerX = x;
 	}
 
-	/// <summary>Half-width of the road the player is on; 1.8 (three lanes) before there is one.</summary>
+	/// <summary>Half-width of the road the player is on.</summary>
 	public static float GetRoadWidth()
 	{
-		if (Instance == null || Instance.spline.computer == null)
-			return 1.8f;
-
-		Map map = Instance.spline.computer.GetComponent<Map>();
-		if (map == null)
-			return 1.8f;
-
-		return map.GetRoadWidth();
+		return Instance.spline.computer.GetComponent<Map>().GetRoadWidth();
 	}
 
 	public virtual void Dead(bool bShowPlayerSplash)
@@ -453,8 +446,6 @@ public class Player : MonoBehaviour
 	void ApplyColor()
 	{
 		SkinInfo info = skinInfo != null ? skinInfo : MonoSingleton<SkinManager>.Instance.curSkinInfo;
-		if (info == null)
-			return;
 
 		GameObject prefab = null;
 		switch (sphere.tag)
@@ -465,10 +456,8 @@ public class Player : MonoBehaviour
 			case "Purple": prefab = info.ball4; break;
 		}
 
-		MeshRenderer mr = sphere.GetComponent<MeshRenderer>();
-		MeshRenderer src = prefab != null ? prefab.GetComponent<MeshRenderer>() : null;
-		if (mr != null && src != null)
-			mr.sharedMaterial = src.sharedMaterial;
+		if (prefab != null)
+			sphere.GetComponent<MeshRenderer>().sharedMaterial = prefab.GetComponent<MeshRenderer>().sharedMaterial;
 	}
 
 	/// <summary>An AI's skin, one of SkinManager.aiSkinList.</summary>
@@ -485,9 +474,6 @@ public class Player : MonoBehaviour
 	public void InitTail()
 	{
 		GameObject prefab = MonoSingleton<TailManager>.Instance.curInfo.tail;
-		if (prefab == null)
-			return;
-
 		bool active = tail.activeSelf;
 		Transform parent = tail.transform.parent;
 		Destroy(tail);
@@ -577,17 +563,14 @@ public class Player : MonoBehaviour
 		Destroy(fx, 2.0f);
 	}
 
-	/// <summary>fxWind is optional; without it there is no wind to show.</summary>
 	public void StartShowWind()
 	{
-		if (fxWind)
-			fxWind.SetActive(true);
+		fxWind.SetActive(true);
 	}
 
 	public void StopShowWind()
 	{
-		if (fxWind)
-			fxWind.SetActive(false);
+		fxWind.SetActive(false);
 	}
 
 	/// <summary>The camera rises for the dash and comes back down as it ends.</summary>

@@ -14,15 +14,11 @@ namespace DG.Tweening
 	public enum Ease
 	{
 		Unset,
-		Linear,
-		InQuad,
-		OutQuad,
-		InOutQuad
+		Linear
 	}
 
 	public enum RotateMode
 	{
-		Fast,
 		FastBeyond360
 	}
 
@@ -93,7 +89,7 @@ namespace DG.Tweening
 		readonly float duration;
 		readonly Func<Action<float>> setup;
 		Action<float> apply;
-		internal Ease ease = Ease.OutQuad;
+		internal Ease ease;
 
 		internal PropertyTweener(UnityEngine.Object target, float duration, Func<Action<float>> setup)
 		{
@@ -115,23 +111,14 @@ namespace DG.Tweening
 		internal override bool ApplyAt(float t, bool withCallbacks)
 		{
 			if (hasTarget && target == null) return false;
-			apply(Evaluate(ease, duration > 0f ? t / duration : 1f));
+			float p = duration > 0f ? t / duration : 1f;
+			apply(ease == Ease.Linear ? p : p * (2f - p)); // any other ease is DOTween's default, OutQuad
 			return true;
 		}
 
 		internal override void Rewind()
 		{
 			ApplyAt(0f, false);
-		}
-
-		static float Evaluate(Ease ease, float p)
-		{
-			switch (ease) {
-			case Ease.Linear: return p;
-			case Ease.InQuad: return p * p;
-			case Ease.InOutQuad: return p < 0.5f ? 2f * p * p : 1f - 2f * (1f - p) * (1f - p);
-			default: return p * (2f - p); // OutQuad, also what Unset falls back to
-			}
 		}
 	}
 

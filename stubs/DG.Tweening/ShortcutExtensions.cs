@@ -7,7 +7,7 @@ namespace DG.Tweening
 {
 	public static class ShortcutExtensions
 	{
-		static Tweener Play(UnityEngine.Object target, float duration, Func<Action<float>> setup)
+		internal static Tweener Play(UnityEngine.Object target, float duration, Func<Action<float>> setup)
 		{
 			var t = new PropertyTweener(target, duration, setup);
 			DOTween.Add(t);
@@ -20,16 +20,16 @@ namespace DG.Tweening
 			return snapping ? (float)Math.Round(v) : v;
 		}
 
-		static Vector3 Lerp(Vector3 a, Vector3 b, float p, bool snapping = false)
+		static Vector3 Lerp(Vector3 a, Vector3 b, float p)
 		{
-			return new Vector3(Lerp(a.x, b.x, p, snapping), Lerp(a.y, b.y, p, snapping), Lerp(a.z, b.z, p, snapping));
+			return new Vector3(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p), Lerp(a.z, b.z, p));
 		}
 
-		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
 		{
 			return Play(target, duration, () => {
 				Vector3 from = target.position;
-				return p => target.position = Lerp(from, endValue, p, snapping);
+				return p => target.position = Lerp(from, endValue, p);
 			});
 		}
 
@@ -58,12 +58,12 @@ namespace DG.Tweening
 		}
 
 		// Moves by a relative amount, adding only its own change so other moves on the same target blend in.
-		public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
+		public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
 		{
 			return Play(target, duration, () => {
 				Vector3 applied = Vector3.zero;
 				return p => {
-					Vector3 to = Lerp(Vector3.zero, byValue, p, snapping);
+					Vector3 to = byValue * p;
 					target.localPosition = target.localPosition + (to - applied);
 					applied = to;
 				};
@@ -107,71 +107,22 @@ namespace DG.Tweening
 			});
 		}
 
-		// Turns through the euler angles themselves, so FastBeyond360 can spin more than a full turn.
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+		// Turns through the euler angles themselves (FastBeyond360), so it can spin more than a full turn.
+		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
 		{
 			return Play(target, duration, () => {
 				Vector3 from = target.localRotation.eulerAngles;
-				Vector3 to = endValue;
-				if (mode == RotateMode.Fast) {
-					to = new Vector3(Nearest(from.x, to.x), Nearest(from.y, to.y), Nearest(from.z, to.z));
-				}
-				return p => target.localRotation = Quaternion.Euler(Lerp(from, to, p));
+				return p => target.localRotation = Quaternion.Euler(Lerp(from, endValue, p));
 			});
-		}
-
-		// The angle equal to b (mod 360) closest to a.
-		static float Nearest(float a, float b)
-		{
-			float d = (b - a) % 360f;
-			if (d > 180f) d -= 360f;
-			if (d < -180f) d += 360f;
-			return a + d;
 		}
 	}
 
 	public static class DOTweenModuleUI
 	{
-		public static Tweener DOFade(this Image target, float endValue, float duration)
+		// Image and Text both fade through their Graphic colour's alpha.
+		public static Tweener DOFade(this Graphic target, float endValue, float duration)
 		{
-			return Fade(target, endValue, duration);
-		}
-
-		public static Tweener DOFade(this Text target, float endValue, float duration)
-		{
-			return Fade(target, endValue, duration);
-		}
-
-		public static Tweener DOColor(this Text target, Color endValue, float duration)
-		{
-			var t = new PropertyTweener(target, duration, () => {
-				Color from = target.color;
-				return p => target.color = new Color(
-					from.r + (endValue.r - from.r) * p,
-					from.g + (endValue.g - from.g) * p,
-					from.b + (endValue.b - from.b) * p,
-					from.a + (endValue.a - from.a) * p);
-			});
-			DOTween.Add(t);
-			return t;
-		}
-
-		public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration, bool snapping = false)
-		{
-			var t = new PropertyTweener(target, duration, () => {
-				float from = target.verticalNormalizedPosition;
-				return p => {
-					float v = from + (endValue - from) * p;
-					target.verticalNormalizedPosition = snapping ? (float)Math.Round(v) : v;
-				};
-			});
-			DOTween.Add(t);
-			return t;
-		}
-
-		static Tweener Fade(Graphic target, float endValue, float duration)
-		{
-			var t = new PropertyTweener(target, duration, () => {
+			return ShortcutExtensions.Play(target, duration, () => {
 				float from = target.color.a;
 				return p => {
 					Color c = target.color;
@@ -179,8 +130,26 @@ namespace DG.Tweening
 					target.color = c;
 				};
 			});
-			DOTween.Add(t);
-			return t;
+		}
+
+		public static Tweener DOColor(this Text target, Color endValue, float duration)
+		{
+			return ShortcutExtensions.Play(target, duration, () => {
+				Color from = target.color;
+				return p => target.color = new Color(
+					from.r + (endValue.r - from.r) * p,
+					from.g + (endValue.g - from.g) * p,
+					from.b + (endValue.b - from.b) * p,
+					from.a + (endValue.a - from.a) * p);
+			});
+		}
+
+		public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
+		{
+			return ShortcutExtensions.Play(target, duration, () => {
+				float from = target.verticalNormalizedPosition;
+				return p => target.verticalNormalizedPosition = from + (endValue - from) * p;
+			});
 		}
 	}
 }

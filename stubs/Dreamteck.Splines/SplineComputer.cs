@@ -30,13 +30,6 @@ namespace Dreamteck.Splines
 
 		public int pointCount { get { return points.Length; } }
 
-		public SplinePoint[] GetPoints(Space space = Space.World)
-		{
-			var result = new SplinePoint[points.Length];
-			for (int i = 0; i < points.Length; i++) result[i] = GetPoint(i, space);
-			return result;
-		}
-
 		public void SetPoints(SplinePoint[] newPoints, Space space = Space.World)
 		{
 			points = new SplinePoint[newPoints.Length];

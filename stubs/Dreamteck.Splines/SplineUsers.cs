@@ -47,16 +47,10 @@ namespace Dreamteck.Splines
 	public class SplineFollower : SplineTracer
 	{
 		public bool autoFollow = true;
-		float _followSpeed = 1f;
+		public float followSpeed { get; set; } = 1f;
 		bool endReached;
 
 		public event SplineReachHandler onEndReached;
-
-		public float followSpeed
-		{
-			get { return _followSpeed; }
-			set { _followSpeed = value; }
-		}
 
 		public void Restart(double startPosition = 0.0)
 		{
@@ -71,9 +65,9 @@ namespace Dreamteck.Splines
 
 		void Update()
 		{
-			if (!autoFollow || computer == null || _followSpeed == 0f) return;
+			if (!autoFollow || computer == null || followSpeed == 0f) return;
 			float length = computer.CalculateLength();
-			double percent = length > 0f ? result.percent + _followSpeed * Time.deltaTime / length : (_followSpeed > 0f ? 1.0 : 0.0);
+			double percent = length > 0f ? result.percent + followSpeed * Time.deltaTime / length : (followSpeed > 0f ? 1.0 : 0.0);
 			bool wasAtEnd = endReached;
 			SetPercent(percent);
 			// Raised once on arriving at the end; the follower then stays there until moved back.
@@ -81,15 +75,9 @@ namespace Dreamteck.Splines
 		}
 	}
 
-	// Places its transform at percent on the computer.
+	// Places its transform at its percent (SetPercent) on the computer.
 	public class SplinePositioner : SplineTracer
 	{
-		public double percent
-		{
-			get { return result.percent; }
-			set { SetPercent(value); }
-		}
-
 		protected override void OnComputerSet()
 		{
 			if (computer != null) SetPercent(result.percent);
@@ -103,13 +91,7 @@ namespace Dreamteck.Splines
 
 	public class MeshGenerator : SplineUser
 	{
-		float _size = 1f;
-
-		public float size
-		{
-			get { return _size; }
-			set { _size = value; }
-		}
+		public float size { get; set; } = 1f;
 	}
 
 	public class PathGenerator : MeshGenerator

@@ -6,7 +6,7 @@ namespace Facebook.Unity
 {
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
+		public static bool IsInitialized { get; }
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
 		{

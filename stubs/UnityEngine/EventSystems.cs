@@ -1,9 +1,7 @@
-// Stand-in for UnityEngine.EventSystems: the UIBehaviour base and EventSystem's drag threshold.
+// Stand-in for UnityEngine.EventSystems: EventSystem's drag threshold.
 namespace UnityEngine.EventSystems
 {
-	public abstract class UIBehaviour : MonoBehaviour { }
-
-	public class EventSystem : UIBehaviour
+	public class EventSystem : MonoBehaviour
 	{
 		public int pixelDragThreshold { get; set; } = 10;
 	}

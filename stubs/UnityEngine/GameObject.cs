@@ -4,7 +4,6 @@
 // ScrollRect, CanvasRenderer), is added; `new GameObject(name, typeof(RectTransform))` works too.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -51,8 +50,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return tf;
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			if (type == typeof(RectTransform)) { UseRectTransform(); return tf; }
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
@@ -91,14 +89,12 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (!c.destroyed && c is T t) l.Add(t); return l.ToArray(); }
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive)
+		public T GetComponentInChildren<T>()
 		{
 			var l = new List<T>();
-			Collect(this, includeInactive, l, true);
+			Collect(this, false, l, true);
 			return l.Count > 0 ? l[0] : default(T);
 		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var l = new List<T>();

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Instantiate: clones a whole GameObject hierarchy with its components and remaps references into the clone.
-// Field copy follows Unity's serialization: in the game's own classes public fields and [SerializeField]
-// fields are copied (others keep the value the constructor gives); in stand-in classes every field
+// Field copy follows Unity's serialization: in the game's own classes public fields are copied
+// (others keep the value the constructor gives); in stand-in classes every field
 // not marked [NonSerialized]. Values of Object type, and Objects inside arrays, List<T> and
 // [Serializable] classes, pointing inside the cloned hierarchy are remapped to the clone; the rest stay.
 using System;
@@ -16,7 +16,7 @@ namespace UnityEngine
 		static readonly Assembly stubs = typeof(Object).Assembly;
 		static readonly HashSet<Type> engineBases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
 
-		internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Transform parent, bool worldSpace)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -31,8 +31,7 @@ namespace UnityEngine
 			Transform rt = root.tf, st = source.tf;
 			rt.parentTf = parent;
 			parent?.children.Add(rt);
-			if (position.HasValue) { rt.position = position.Value; rt.rotation = rotation.Value; }
-			else if (worldSpace) { rt.position = st.position; rt.rotation = st.rotation; }
+			if (worldSpace) { rt.position = st.position; rt.rotation = st.rotation; }
 
 			foreach (var (from, to) in pairs) if (to is MonoBehaviour mb) Host.behaviours.Add(mb);
 			if (root.activeInHierarchy) Host.SetActiveTree(root, true);
@@ -77,7 +76,7 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(Fields))
 				{
 					if (f.IsDefined(typeof(NonSerializedAttribute), false) || !Copyable(f.FieldType)) continue;
-					if (!stub && (f.IsInitOnly || !f.IsPublic) && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!stub && (f.IsInitOnly || !f.IsPublic)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
 				}
 			}

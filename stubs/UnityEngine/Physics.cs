@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public bool isTrigger;
 		[NonSerialized] internal readonly int id = ++Triggers.lastId;
 	}
@@ -14,11 +13,10 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		public float radius = 0.5f;
-		public Vector3 center;
 	}
 
 	// Run once per fixed step: world centres within the sum of world radii (radius times the largest
-	// lossy scale) overlap. A pair whose collider went inactive, disabled or destroyed is dropped
+	// lossy scale) overlap. A pair whose collider went inactive or destroyed is dropped
 	// without OnTriggerExit, as in Unity.
 	internal static class Triggers
 	{
@@ -28,7 +26,7 @@ namespace UnityEngine
 
 		struct Body { public SphereCollider c; public Vector3 p; public float r, key; }
 
-		static bool Live(Collider c) { return !c.destroyed && c.enabled && c.go.activeInHierarchy; }
+		static bool Live(Collider c) { return !c.destroyed && c.go.activeInHierarchy; }
 
 		internal static void Reset() { all.Clear(); current.Clear(); }
 
@@ -40,7 +38,7 @@ namespace UnityEngine
 			foreach (var c in all)
 			{
 				if (!(c is SphereCollider s) || !Live(s)) continue;
-				Vector3 sc = s.transform.lossyScale, p = s.transform.TransformPoint(s.center);
+				Vector3 sc = s.transform.lossyScale, p = s.transform.position;
 				float k = Math.Max(Math.Abs(sc.x), Math.Max(Math.Abs(sc.y), Math.Abs(sc.z)));
 				bodies.Add(new Body { c = s, p = p, r = s.radius * k });
 				lo = new Vector3(Math.Min(lo.x, p.x), Math.Min(lo.y, p.y), Math.Min(lo.z, p.z));

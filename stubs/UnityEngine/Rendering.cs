@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Camera, Material, Shader, Renderer, MeshRenderer, SpriteRenderer, Sprite, Texture, RenderTexture, Graphics, AudioSource and the Canvas components, as plain data.
+// Stand-in for UnityEngine's Camera, Material, Shader, Renderer, MeshRenderer, SpriteRenderer, Sprite, Texture, RenderTexture, Graphics, AudioSource, Canvas and CanvasRenderer, as plain data.
 using System;
 using System.Collections.Generic;
 
@@ -39,18 +39,15 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader;
-		public Color color = Color.white;
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
 		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
 			shader = mat.shader;
-			color = mat.color;
 			floats.Clear();
 			foreach (var kv in mat.floats) floats[kv.Key] = kv.Value;
 		}
@@ -58,11 +55,7 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-	public class RenderTexture : Texture
-	{
-		public int width, height, depth;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-	}
+	public class RenderTexture : Texture { }
 	public sealed class Sprite : Object { }
 
 	public static class Graphics
@@ -75,7 +68,6 @@ namespace UnityEngine
 	// material/materials give this renderer its own copies of the shared materials on first use, as in Unity.
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material[] sharedMaterials = new Material[0];
 		[NonSerialized] bool instanced;
 
@@ -101,7 +93,6 @@ namespace UnityEngine
 				}
 				return (Material[])sharedMaterials.Clone();
 			}
-			set { sharedMaterials = (Material[])value.Clone(); instanced = true; }
 		}
 		void SetFirst(Material m)
 		{
@@ -114,7 +105,6 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
 		public Color color = Color.white;
 	}
 
@@ -129,12 +119,6 @@ namespace UnityEngine
 	{
 		public float scaleFactor = 1f;
 		public int sortingOrder;
-	}
-
-	public sealed class CanvasGroup : Behaviour
-	{
-		public float alpha = 1f;
-		public bool interactable = true;
 	}
 
 	[RequireComponent(typeof(RectTransform))]

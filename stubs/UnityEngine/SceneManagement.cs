@@ -4,13 +4,11 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager
 	{
-		public static Scene GetActiveScene() { return new Scene { name = Host.sceneName, buildIndex = 0 }; }
+		public static Scene GetActiveScene() { return new Scene { name = Host.sceneName }; }
 		public static void LoadScene(string sceneName) { Host.pendingScene = sceneName; }
-		public static void LoadScene(int sceneBuildIndex) { Host.pendingScene = Host.sceneName; }
 	}
 }

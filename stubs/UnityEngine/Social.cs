@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
-		string userName { get; }
 	}
 }
 
@@ -20,11 +19,10 @@ namespace UnityEngine
 		sealed class LocalUser : ILocalUser
 		{
 			public bool authenticated { get; private set; }
-			public string userName { get { return authenticated ? "Player" : ""; } }
 			public void Authenticate(Action<bool> callback)
 			{
 				authenticated = true;
-				Host.Log("signed in as " + userName);
+				Host.Log("signed in");
 				callback?.Invoke(true);
 			}
 		}
@@ -45,7 +43,7 @@ namespace UnityEngine
 		public static void ShowLeaderboardUI()
 		{
 			if (Scores.Count == 0) Host.Log("leaderboard: no scores");
-			foreach (var kv in Scores) Host.Log("leaderboard " + kv.Key + ": " + localUser.userName + " " + kv.Value);
+			foreach (var kv in Scores) Host.Log("leaderboard " + kv.Key + ": " + kv.Value);
 		}
 	}
 }

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform parentTf;
 		[NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -32,11 +31,7 @@ namespace UnityEngine
 			get { return parentTf == null ? lr : parentTf.rotation * lr; }
 			set { lr = parentTf == null ? value : Quaternion.Inverse(parentTf.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentTf == null ? ls : Vector3.Scale(parentTf.lossyScale, ls); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -49,10 +44,9 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(lr) * (p - lp);
 			return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-		public Transform parent { get { return parentTf; } set { SetParent(value, true); } }
+		public Transform parent { get { return parentTf; } }
 		public Transform root { get { var t = this; while (t.parentTf != null) t = t.parentTf; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
@@ -91,52 +85,30 @@ namespace UnityEngine
 			if (was != go.activeInHierarchy) Host.SetActiveTree(go, !was);
 		}
 
-		public int GetSiblingIndex() { return parentTf == null ? 0 : parentTf.children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
+		public void SetAsFirstSibling()
 		{
 			if (parentTf == null) return;
-			var list = parentTf.children;
-			list.Remove(this);
-			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+			parentTf.children.Remove(this);
+			parentTf.children.Insert(0, this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
-		}
+		// Moves along its own axes (Space.Self).
+		public void Translate(float x, float y, float z) { position = position + rotation * new Vector3(x, y, z); }
+		public void Translate(float x, float y, float z, Space relativeTo) { Translate(x, y, z); }
 
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo) { Turn(Quaternion.Euler(eulers), relativeTo); }
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) { Turn(Quaternion.AngleAxis(angle, axis), relativeTo); }
-		void Turn(Quaternion q, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) lr = lr * q;
-			else rotation = q * rotation;
-		}
+		// Turns about an axis in its own space.
+		public void Rotate(Vector3 axis, float angle) { lr = lr * Quaternion.AngleAxis(angle, axis); }
 
 		// foreach over a Transform visits its children (a copy, so the loop may reparent them).
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 
-	// UI rect as plain data: rect is sizeDelta placed around the pivot; anchoredPosition is localPosition x/y.
+	// UI rect as plain data: rect is sizeDelta centred on the (middle) pivot.
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchoredPosition
-		{
-			get { return new Vector2(localPosition.x, localPosition.y); }
-			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+		public Rect rect { get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); } }
 	}
 }

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.UI: Graphic, MaskableGraphic, Image, Text, Selectable, Button and ScrollRect, as plain data the code reads back.
+// Stand-in for UnityEngine.UI: Graphic, Image, Text, Selectable, Button and ScrollRect, as plain data the code reads back.
 using System.Collections;
 
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
-	public abstract class Graphic : EventSystems.UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		Color graphicColor = Color.white;
 		Coroutine fade;
@@ -34,16 +34,14 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public abstract class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		float fill = 1f;
 		public Sprite sprite { get; set; }
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text { get; set; } = "";
 		public int fontSize { get; set; } = 14;
@@ -51,7 +49,7 @@ namespace UnityEngine.UI
 		public float preferredWidth { get { return (text ?? "").Length * fontSize * 0.5f; } }
 	}
 
-	public class Selectable : EventSystems.UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable { get; set; } = true;
 	}
@@ -59,11 +57,10 @@ namespace UnityEngine.UI
 	public class Button : Selectable { }
 
 	[RequireComponent(typeof(RectTransform))]
-	public class ScrollRect : EventSystems.UIBehaviour
+	public class ScrollRect : MonoBehaviour
 	{
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
-		public float horizontalNormalizedPosition { get; set; }
 	}
 }
