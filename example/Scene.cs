@@ -119,7 +119,7 @@ public static class Scene
 
 	/// <summary>
 	/// A runner on its spline: the ball it steers sideways, the "PlayerSphere" collider tagged with
-	/// its colour, and the tail, shown only while playing.
+	/// its colour and with the Rigidbody its triggers need, and the tail, shown only while playing.
 	/// </summary>
 	static T Runner<T>(GameObject go) where T : Player
 	{
@@ -129,6 +129,7 @@ public static class Scene
 		runner.sphere = New("PlayerSphere", runner.ball.transform);
 		runner.sphere.tag = "Red";
 		runner.sphere.AddComponent<SphereCollider>().radius = 0.5f;
+		runner.sphere.AddComponent<Rigidbody>();
 		runner.sphere.AddComponent<MeshRenderer>();
 		runner.tail = New("PlayerTail", runner.ball.transform);
 		runner.tail.SetActive(false);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Collider, SphereCollider and trigger messages: overlapping spheres, one a trigger, get OnTriggerEnter/OnTriggerExit.
+// Stand-in for UnityEngine's Collider, SphereCollider, Rigidbody and trigger messages: overlapping spheres, one a trigger and one with a Rigidbody on its object or a parent, get OnTriggerEnter/OnTriggerExit.
 using System;
 using System.Collections.Generic;
 
@@ -15,8 +15,13 @@ namespace UnityEngine
 		public float radius = 0.5f;
 	}
 
+	public class Rigidbody : Component
+	{
+	}
+
 	// Run once per fixed step: world centres within the sum of world radii (radius times the largest
-	// lossy scale) overlap. A pair whose collider went inactive or destroyed is dropped
+	// lossy scale) overlap. As in Unity, a pair counts only if one of its colliders has a Rigidbody on
+	// its object or a parent; static triggers that overlap get nothing. A pair whose collider went inactive or destroyed is dropped
 	// without OnTriggerExit, as in Unity.
 	internal static class Triggers
 	{
@@ -24,9 +29,16 @@ namespace UnityEngine
 		internal static readonly List<Collider> all = new List<Collider>();
 		static Dictionary<long, (Collider a, Collider b)> current = new Dictionary<long, (Collider, Collider)>();
 
-		struct Body { public SphereCollider c; public Vector3 p; public float r, key; }
+		struct Body { public SphereCollider c; public Vector3 p; public float r, key; public bool rb; }
 
 		static bool Live(Collider c) { return !c.destroyed && c.go.activeInHierarchy; }
+
+		static bool HasRigidbody(Collider c)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent)
+				if (t.go.GetComponent<Rigidbody>() != null) return true;
+			return false;
+		}
 
 		internal static void Reset() { all.Clear(); current.Clear(); }
 
@@ -40,7 +52,7 @@ namespace UnityEngine
 				if (!(c is SphereCollider s) || !Live(s)) continue;
 				Vector3 sc = s.transform.lossyScale, p = s.transform.position;
 				float k = Math.Max(Math.Abs(sc.x), Math.Max(Math.Abs(sc.y), Math.Abs(sc.z)));
-				bodies.Add(new Body { c = s, p = p, r = s.radius * k });
+				bodies.Add(new Body { c = s, p = p, r = s.radius * k, rb = HasRigidbody(s) });
 				lo = new Vector3(Math.Min(lo.x, p.x), Math.Min(lo.y, p.y), Math.Min(lo.z, p.z));
 				hi = new Vector3(Math.Max(hi.x, p.x), Math.Max(hi.y, p.y), Math.Max(hi.z, p.z));
 			}
@@ -63,7 +75,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < bodies.Count && bodies[j].key - bodies[j].r <= a.key + a.r; j++)
 				{
 					Body b = bodies[j];
-					if ((!a.c.isTrigger && !b.c.isTrigger) || ReferenceEquals(a.c.go, b.c.go)) continue;
+					if ((!a.c.isTrigger && !b.c.isTrigger) || (!a.rb && !b.rb) || ReferenceEquals(a.c.go, b.c.go)) continue;
 					float rr = a.r + b.r;
 					if ((a.p - b.p).sqrMagnitude > rr * rr) continue;
 					var pair = a.c.id < b.c.id ? ((Collider)a.c, (Collider)b.c) : (b.c, a.c);
