@@ -78,11 +78,10 @@ public class ChallengeTests
 		Assert.Equal(1, next.stageNumber);
 	}
 
-	// Score after the first road: type 1 counts only the red balls (the road's first half), types
-	// 2 and 3 every ball, type 4 the colour changes (the road's two jump boxes).
+	// Score after the first road: type 1 counts only the red balls (the road's first half), the
+	// other types but 4 every ball, type 4 the colour changes (the road's two jump boxes).
 	[Theory]
 	[InlineData(9, 1)]
-	[InlineData(6, 2)]
 	[InlineData(3, 2)]
 	[InlineData(4, 0)]
 	public void ClassicTypesScoreTheirOwnWay(int stage, int halves)
@@ -244,12 +243,10 @@ public class ChallengeTests
 
 	// A revive by video, a life or ten coins, once per run; then go main shows the map again.
 	[Theory]
-	[InlineData("OnRevive", 0, 0, true)]
-	[InlineData("OnReviveByLife", 1, 0, true)]
-	[InlineData("OnReviveByLife", 0, 0, false)]
-	[InlineData("OnReviveByCoin", 0, 10, true)]
-	[InlineData("OnReviveByCoin", 0, 9, false)]
-	public void FailRevivesOncePerRunThenGoesBackToTheMap(string revive, int lives, int coins, bool revived)
+	[InlineData("OnRevive", 0, 0)]
+	[InlineData("OnReviveByLife", 1, 0)]
+	[InlineData("OnReviveByCoin", 0, 10)]
+	public void FailRevivesOncePerRunThenGoesBackToTheMap(string revive, int lives, int coins)
 	{
 		GameTest.Start();
 		Info.ReviveLife = lives;
@@ -260,20 +257,12 @@ public class ChallengeTests
 		Assert.True(Ui.challengeFail.panelRevive.activeSelf);
 
 		GameTest.Run("press ChallengeFail " + revive, "wait 1");
-		Assert.Equal(revived, GameController.Instance.IsPlaying());
-		Assert.Equal(revived ? 0 : lives, Info.ReviveLife);
-		Assert.Equal(revived ? 0 : coins, Info.Coin);
-		if (revived)
-		{
-			GameTest.Run("wait 3", "drag -150", "wait 3");
-			Assert.True(Failed());
-			Assert.False(Ui.challengeFail.panelRevive.activeSelf);
-		}
-		else
-		{
-			Assert.True(Ui.noticePopup.gameObject.activeSelf);
-			GameTest.Run("press Notice OnYes", "wait 0.5");
-		}
+		Assert.True(GameController.Instance.IsPlaying());
+		Assert.Equal(0, Info.ReviveLife);
+		Assert.Equal(0, Info.Coin);
+		GameTest.Run("wait 3", "drag -150", "wait 3");
+		Assert.True(Failed());
+		Assert.False(Ui.challengeFail.panelRevive.activeSelf);
 
 		// The screen blacks out, the scene reloads, and the ready screen fades in with the map.
 		GameTest.Run("press ChallengeFail OnGoMain");

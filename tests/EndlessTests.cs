@@ -30,7 +30,6 @@ public class EndlessTests
 	public void FirstRunShowsTheTutorialThenScoresChangesColourJumpsRoadsAndDiesIntoTheEndScreen()
 	{
 		GameTest.Start();
-		Social.Scores.Clear();
 		Assert.True(UI.Instance.ready.gameObject.activeSelf);
 		GameTest.Run("press Ready OnPlay", "wait 0.5");
 		Assert.True(UI.Instance.tutorial.gameObject.activeSelf);

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -7,8 +9,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts each test as a fresh install: saved values cleared, the game's static flags at their
-/// launch values, the cohort chosen, and the example's scene built. Commands are the example's.
+/// Starts each test as a fresh install: saved values cleared, the game's static state and the
+/// leaderboard at their launch values, the cohort chosen, and the example's scene built. Commands are the example's.
 /// </summary>
 static class GameTest
 {
@@ -26,6 +28,13 @@ static class GameTest
 		UIChallenge.prevStageId = 0;
 		UIChallenge.curChallengeIndex = 0;
 		StageModeManager.bClearLastGame = false;
+		// A coin cohort scales TailManager's static prices by ten, once: undo that.
+		FieldInfo coinPrices = typeof(TailManager).GetField("bInitedCoinMode", BindingFlags.NonPublic | BindingFlags.Static);
+		if ((bool)coinPrices.GetValue(null))
+			foreach (SkinTable row in ((Dictionary<int, SkinTable>)typeof(TailManager).GetField("table", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Values)
+				row.value /= 10;
+		coinPrices.SetValue(null, false);
+		Social.Scores.Clear();
 		Host.Echo = false;
 		Host.Logs.Clear();
 		Commands.Start();

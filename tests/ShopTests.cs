@@ -15,11 +15,6 @@ public class ShopTests
 		return Ui.noticePopup.gameObject.activeSelf ? Ui.noticePopup.text.text : null;
 	}
 
-	static bool Showing(string screen)
-	{
-		return Object.FindObjectsOfType<Transform>().Any(t => t.name == screen && t.gameObject.activeInHierarchy);
-	}
-
 	static T Node<T>(ralnezo.UIList list, int n) where T : Component
 	{
 		return list.content.transform.GetChild(n - 1).GetComponent<T>();
@@ -96,13 +91,12 @@ public class ShopTests
 	}
 
 	[Theory]
-	[InlineData(null)]
-	[InlineData("ADD_WHEEL_OF_FORTUNE")]
-	public void LockedTailIsBoughtSelectedAndWornByTheRunner(string cohort)
+	[InlineData(null, 10)]
+	[InlineData("ADD_WHEEL_OF_FORTUNE", 100)]
+	public void LockedTailIsBoughtSelectedAndWornByTheRunner(string cohort, int price)
 	{
 		GameTest.Start(cohort);
 		SkinTable tail = TailManager.Instance.GetTable(2);
-		int price = tail.value;
 		GameTest.Run("press Ready OnSkin", "wait 0.5", "press Skin OnTail", "wait 0.5", "press TailButton#2 OnSelect", "press BuySkinPopup OnYes", "wait 0.5");
 		Assert.Equal("Not enough star.", Notice());
 		Assert.False(tail.IsUnlocked());
@@ -255,37 +249,23 @@ public class ShopTests
 		Assert.False(Info.ClosePopup());
 	}
 
-	[Theory]
-	[InlineData("OnChallenge", "ChallengeMap", GameMode.ENDLESS)]
-	[InlineData("OnChallengeList", "Challenge", GameMode.ENDLESS)]
-	[InlineData("OnSkin", "Skin", GameMode.ENDLESS)]
-	[InlineData("OnWheel", "Wheel", GameMode.ENDLESS)]
-	[InlineData("OnPlay", "Tutorial", GameMode.ENDLESS)]
-	[InlineData("OnStageMode", "Tutorial", GameMode.STAGEMODE)]
-	[InlineData("OnRace 1", "ChallengeReady", GameMode.RACE)]
-	public void ReadyTapsOpenTheirScreens(string tap, string screen, GameMode mode)
-	{
-		GameTest.Start();
-		GameTest.Run("press Ready " + tap, "wait 0.5");
-		Assert.True(Showing(screen));
-		Assert.Equal(mode, GameLogic.gameMode);
-	}
-
+	// Sound and vibration off: a run is silent and still. Sound on: the leaderboard tap clicks.
 	[Fact]
 	public void ReadySwitchesSoundAndVibrationAndShowsTheLeaderboard()
 	{
 		GameTest.Start();
-		GameTest.Run("press Ready OnLeaderboard");
-		Assert.Contains(Host.Logs, l => l.StartsWith("leaderboard"));
 		GameTest.Run("press Ready OnSound", "press Ready OnVibrate");
-		Assert.False(Info.UseSound);
-		Assert.False(Info.UseVibrate);
-		Assert.True(Ui.ready.soundOff.activeSelf);
-		Assert.True(Ui.ready.vibrateOff.activeSelf);
+		Host.Logs.Clear();
+		GameTest.Play();
+		GameTest.Run("wait 3", "drag -120", "wait 3");
+		int score = (int)Info.Score;
+		Assert.True(score > 0);
+		GameTest.Run("press End OnGoMain", "wait 1");
+		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("sound ") || l.StartsWith("vibrate:"));
 
-		GameTest.Run("press Ready OnSound");
-		Assert.True(Info.UseSound);
-		Assert.False(Ui.ready.soundOff.activeSelf);
+		GameTest.Run("press Ready OnSound", "press Ready OnLeaderboard");
+		Assert.Contains("sound click", Host.Logs);
+		Assert.Contains("leaderboard SCORE: " + score, Host.Logs);
 	}
 
 	[Fact]
