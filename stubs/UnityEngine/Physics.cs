@@ -21,8 +21,8 @@ namespace UnityEngine
 
 	// Run once per fixed step: world centres within the sum of world radii (radius times the largest
 	// lossy scale) overlap. As in Unity, a pair counts only if one of its colliders has a Rigidbody on
-	// its object or a parent; static triggers that overlap get nothing. A pair whose collider went inactive or destroyed is dropped
-	// without OnTriggerExit, as in Unity.
+	// its object or a parent; static triggers that overlap get nothing. A pair whose collider went
+	// inactive or destroyed is dropped without OnTriggerExit, as in Unity.
 	internal static class Triggers
 	{
 		internal static int lastId;
