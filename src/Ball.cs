@@ -11,12 +11,19 @@ public class Ball : MonoBehaviour
 	public AvoidArea avoidArea = null;
 
 	/// <summary>
-	/// Resets per activation so a pooled or reused ball can be collected again and drops any stale
-	/// avoid-area link.
+	/// Resets so a pooled or reused ball can be collected again.
 	/// </summary>
 	public void Start()
 	{
 		IsLive = true;
+	}
+
+	/// <summary>
+	/// Drops any stale avoid-area link on each activation, before its creator links it again; Start
+	/// runs later and would drop the new link too.
+	/// </summary>
+	void OnEnable()
+	{
 		avoidArea = null;
 	}
 

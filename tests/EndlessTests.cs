@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -44,6 +45,11 @@ public class EndlessTests
 		Assert.Equal(1, player.Track);
 		Assert.Equal(1, (int)GameInfo.Instance.Score);
 		Assert.True(player.spline.followSpeed > 14.5f);
+
+		// The sliding green ball, taken before the jump, turns off the avoid area it is tied to.
+		Until(() => player.Track == 2);
+		BallLR side = UnityEngine.Object.FindObjectsOfType<BallLR>().Single(b => b.enabled && b.ball != null && !b.ball.activeSelf);
+		Assert.False(side.avoidArea.transform.GetChild(0).gameObject.activeSelf);
 
 		// The jump at the road's end lands on road 2 with its label.
 		Until(() => player.Track == 2 && !player.IsJumping);
