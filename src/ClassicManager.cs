@@ -62,6 +62,7 @@ public class ClassicManager : MonoSingleton<ClassicManager>
         MonoSingleton<GameInfo>.Instance.Score = 0;
 
         bComplete = false;
+        timer = 0;
         curStageId = id;
         curInfo = GetInfo(id);
 

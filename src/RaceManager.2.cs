@@ -543,12 +543,13 @@ public partial class RaceManager : MonoSingleton<RaceManager>
     public void ClearAIList()
     {
         dcUtil.Log("RaceManager.ClearAIList");
-        // Destroys the AIs created by StartMission and then clears aiList.
+        // Destroys the AIs created by StartMission and then clears aiList and the ranking.
         foreach (AI ai in aiList) {
             Destroy(ai.gameObject);
         }
 
         aiList.Clear();
+        ranking.Clear();
     }
 
     public void ShowCreatedRes()

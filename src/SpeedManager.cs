@@ -134,6 +134,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
         // Score must reset before the run, since CheckSuccess compares it with the stage value.
         GameInfo.Instance.Score = 0;
         bComplete = false;
+        timer = 0.0f;
         curStageId = id;
         curInfo = GetInfo(id);
         

@@ -86,6 +86,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 	{
 		int id = LastStageId;
 		bComplete = false;
+		timer = 0;
 
 		curStageId = id;
 		curInfo = GetInfo(id);
