@@ -20,8 +20,8 @@ public class Gate : BallLR
 	}
 
 	/// <summary>
-	/// Kills any running tween before repositioning, so a pooled gate does not keep moving from its
-	/// previous use.
+	/// Kills any running tween, the sequence and the moves it started, before repositioning, so a
+	/// pooled gate does not keep moving from its previous use.
 	/// </summary>
 	public void Init ()
 	{
@@ -32,6 +32,9 @@ public class Gate : BallLR
 			seq.Kill();
 			seq = null;
 		}
+		gate.transform.DOKill();
+		cubeL.transform.DOKill();
+		cubeR.transform.DOKill();
 
 		InitPosition();
 		SetMove();

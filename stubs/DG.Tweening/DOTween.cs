@@ -84,7 +84,7 @@ namespace DG.Tweening
 	// A tween of one property: setup reads the start value and returns what sets the value for an eased 0..1.
 	internal sealed class PropertyTweener : Tweener
 	{
-		readonly UnityEngine.Object target;
+		internal readonly UnityEngine.Object target;
 		readonly bool hasTarget;
 		readonly float duration;
 		readonly Func<Action<float>> setup;
@@ -241,6 +241,14 @@ namespace DG.Tweening
 			foreach (Tween t in tweens) t.active = false;
 			tweens.Clear();
 			return count;
+		}
+
+		// Kills the playing tweens of one target without completing them.
+		internal static int Kill(UnityEngine.Object target)
+		{
+			List<Tween> killed = tweens.FindAll(t => t is PropertyTweener p && ReferenceEquals(p.target, target));
+			foreach (Tween t in killed) Remove(t);
+			return killed.Count;
 		}
 
 		internal static void Add(Tween t)

@@ -107,6 +107,11 @@ namespace DG.Tweening
 			});
 		}
 
+		public static int DOKill(this Component target)
+		{
+			return DOTween.Kill(target);
+		}
+
 		// Turns through the euler angles themselves (FastBeyond360), so it can spin more than a full turn.
 		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
 		{
