@@ -18,10 +18,10 @@ public class LevelJump : MonoBehaviour
 		// to return.
 		MonoSingleton<StageManager>.Instance.Generate( 1, 0.5f);
 
-		Player.Instance.spline.autoFollow = false;
-		Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
-		Player.Instance.StageJump();
-		Player.Instance.LevelUp();
+		player.spline.autoFollow = false;
+		player.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		player.StageJump();
+		player.LevelUp();
 
 		// Any player may trigger the jump, but only the local player gets vibration.
 		bool bPlayer = ( player == Player.Instance ? true : false );

@@ -60,6 +60,10 @@ public class MsgBox : MonoBehaviour
 		else
 		{
 			gameObject.SetActive(false);
+			if (callback != null)
+			{
+				callback.Invoke();
+			}
 		}
 	}
 

@@ -18,7 +18,7 @@ public class UIPopupChallengeStart : MsgBox
 
     /// <summary>
     /// When no info exists for the mode and id, the texts are left unchanged but the popup still
-    /// opens.
+    /// opens, and confirming it starts nothing.
     /// </summary>
     public void Show(GameMode mode, int id, int buttonNumber)
     {
@@ -52,6 +52,9 @@ public class UIPopupChallengeStart : MsgBox
         // Confirming starts the mission, leaves the challenge screen and hides the ready screen.
         SetCallback(() =>
         {
+            if (data == null)
+                return;
+
             MonoSingleton<GameLogic>.Instance.StartMission(mode, id);
             MonoSingleton<UI>.Instance.challenge.OnExit();
 
@@ -133,6 +136,9 @@ public class UIPopupChallengeStart : MsgBox
 
         SetCallback(() =>
         {
+            if (data == null)
+                return;
+
             // The CHANGE_UI_SKIN group puts the camera back to normal before the mission starts.
             if (VoodooSauce.GetPlayerCohort() == "CHANGE_UI_SKIN")
             {

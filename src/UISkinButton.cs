@@ -125,7 +125,7 @@ public class UISkinButton : MonoBehaviour
 		gaugeBg.gameObject.SetActive (true);
 
 		// Locked hidden skins hide the gauge and show their day number instead.
-		if (info.isHiddenSkin)
+		if (info != null && info.isHiddenSkin)
 		{
 			skin.sprite = MonoSingleton<SkinManager>.Instance.sprHidden;
 			gaugeBg.gameObject.SetActive (false);
