@@ -71,8 +71,8 @@ public class UIChallengeFail : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        // The race panel never shows revive, yet the timer step still reads isAvailableRewardAds
-        // left over from the last Show call.
+        // The race panel never shows revive, so the timer step below starts no countdown.
+        this.isAvailableRewardAds = false;
         panelRevive.gameObject.SetActive(false);
         textRaceRank.gameObject.SetActive(true);
         textRaceRankTh.gameObject.SetActive(true);

@@ -75,6 +75,8 @@ public class RaceTests
 		Assert.True(Player.Instance.Rank > 1);
 		Assert.True(Shown(UI.Instance.challengeFail) && UI.Instance.challengeFail.textRaceRank.gameObject.activeSelf);
 		Assert.Equal(Player.Instance.Rank.ToString(), UI.Instance.challengeFail.textRaceRank.text);
+		// No revive is offered, so no countdown runs out on its button.
+		Assert.True(UI.Instance.challengeFail.btnRevive.interactable);
 		Assert.Equal(0, PlayerPrefs.GetInt("RACE_1"));
 		Assert.Equal(1, PlayerPrefs.GetInt("RACE_LAST_STAGE"));
 
