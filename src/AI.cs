@@ -394,7 +394,7 @@ public class AI : Player
         }
         else
         {
-            if(_bDirection == BallLR.BallDirection.RIGHT)
+            if(_bDirection == BallLR.BallDirection.LEFT)
             {
                 if(px >= rWidth * 0.9f && px <= rWidth) {
                     return px;

@@ -8,10 +8,12 @@ public class FadeOut : MonoBehaviour
 	public int count;
 	public bool repeat = true;
 	private float time;
+	private float startAlpha;
 
 	// Start is called before the first frame update
 	void Start()
 	{
+		startAlpha = alpha;
 		SetAlpha(alpha);
 	}
 
@@ -33,7 +35,8 @@ public class FadeOut : MonoBehaviour
 			if (repeat)
 				time = 0.0f;
 
-			alpha = 0.0f;
+			// A repeating fade starts its next cycle from the start alpha.
+			alpha = repeat ? startAlpha : 0.0f;
 		}
 
 		SetAlpha(alpha);

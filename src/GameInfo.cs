@@ -272,7 +272,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 		int pointMax = sections[0];
 		if (point < 300) {
 			for (int i = 0; i < sections.Length - 1; i++) {
-				if (sections[i] <= point && sections[i + 1] >= point) {
+				if (sections[i] <= point && sections[i + 1] > point) {
 					pointMin = sections[i];
 					pointMax = sections[i + 1];
 					break;

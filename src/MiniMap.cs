@@ -49,9 +49,10 @@ public class MiniMap : MonoBehaviour
 
 	public void SetMiniMap( SplineComputer minimap )
 	{
-		// A null spline disables the minimap, so later Show, Update and SetColor calls do nothing.
+		// A null spline returns the current one to the pool, as destroy does, and disables the
+		// minimap, so later Show, Update and SetColor calls do nothing.
 		if( minimap == null ) {
-			bEnabled = false;
+			OnDestroy();
 			return;
 		}
 

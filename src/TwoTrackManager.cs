@@ -242,7 +242,7 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 
 		Player.Instance.ShowChallengeCompleteFx();
 
-		GameInfo.LogEventChallengeComplete("CLASSIC", curStageId);
+		GameInfo.LogEventChallengeComplete("TWOTRACK", curStageId);
 	}
 
 	IEnumerator GoToMain()
@@ -269,14 +269,14 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		GameController.bShowChallenge = true;
 
 		if (!bComplete)
-			GameInfo.LogEventChallengeFail("CLASSIC", curStageId);
+			GameInfo.LogEventChallengeFail("TWOTRACK", curStageId);
 	}
 
 	public void OnRevive()
 	{
 		timer = 0;
 		MonoSingleton<UI>.Instance.challengeFail.textFail.text = "FAIL";
-		GameInfo.LogEventChallengeRevive("CLASSIC", curStageId);
+		GameInfo.LogEventChallengeRevive("TWOTRACK", curStageId);
 
 		UIChallenge.prevStageId = 0;	
 	}

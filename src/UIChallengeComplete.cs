@@ -26,6 +26,7 @@ public class UIChallengeComplete : MonoBehaviour
             pos.x = -640;
             panel.localPosition = pos;
 
+            panelTapToContinue.SetActive(false);
             gameObject.SetActive(true);
             Sequence s = DOTween.Sequence();
             s.Append(panel.DOLocalMoveX(0f, 0.2f));

@@ -12,6 +12,7 @@ public class UINotice : MonoBehaviour
     public Text text;
 
     System.Action callback;
+    Sequence seq;
 
     public void Show(Sprite img, string msg, float delay, System.Action cb)
     {
@@ -24,7 +25,11 @@ public class UINotice : MonoBehaviour
         // Starts 100 units up; after the delay it slides to 0 in 0.3 s, holds 1.5 s and returns.
         panel.localPosition = new Vector3(0f, 100f, 0f);
 
-        var seq = DOTween.Sequence();
+        // A banner still showing stops its sequence, so it cannot hide the new one.
+        if (seq != null)
+            seq.Kill();
+
+        seq = DOTween.Sequence();
         seq.AppendInterval(delay);
         seq.Append(panel.DOLocalMoveY(0f, 0.3f));
         seq.AppendInterval(1.5f);
