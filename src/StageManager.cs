@@ -120,15 +120,15 @@ public class StageManager : MonoSingleton<StageManager>
         if (devMode == DEVMODE.TESTMAP)
         {
             endless_1_1 = testMaps;
-            endless_1_2 = testMaps;
-            endless_1_3 = testMaps;
-            endless_1_4 = testMaps;
-            endless_1_5 = testMaps;
-            endless_2_1 = testMaps;
-            endless_2_2 = testMaps;
-            endless_2_3 = testMaps;
-            endless_2_4 = testMaps;
-            endless_2_5 = testMaps;
+            endless_1_2 = (SplineComputer[])testMaps.Clone();
+            endless_1_3 = (SplineComputer[])testMaps.Clone();
+            endless_1_4 = (SplineComputer[])testMaps.Clone();
+            endless_1_5 = (SplineComputer[])testMaps.Clone();
+            endless_2_1 = endless_1_1;
+            endless_2_2 = endless_1_2;
+            endless_2_3 = endless_1_3;
+            endless_2_4 = endless_1_4;
+            endless_2_5 = endless_1_5;
         }
         else
         {
@@ -160,8 +160,9 @@ public class StageManager : MonoSingleton<StageManager>
                 endless_2_5 = endless_gate1_5;
             }
         }
-        // The set holds array references, so an array that several slots share (all ten in test
-        // mode, the coin arrays in both sets) is instantiated only once.
+        // The set holds array references, so an array that several slots share (a level's two sets
+        // in test mode and with the coin arrays) is instantiated only once; each level keeps its own
+        // instances, since consecutive segments come from consecutive levels.
         var maps = new HashSet<SplineComputer[]>();
         maps.Add(endless_1_1);
         maps.Add(endless_1_2);

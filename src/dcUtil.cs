@@ -59,7 +59,8 @@ public class dcUtil : MonoSingleton<dcUtil>
             if (arOsVer.Length > 2) Log(arOsVer[2]);
 
             if (arOsVer.Length > 0) { iosVersion = float.Parse(arOsVer[0]); }
-            if (arOsVer.Length > 1) { iosVersion += float.Parse(arOsVer[1]) * 0.1f; }
+            // A minor part of 10 or more counts as 9, so it never carries into the major part.
+            if (arOsVer.Length > 1) { iosVersion += System.Math.Min(float.Parse(arOsVer[1]), 9f) * 0.1f; }
 
             Log("osVersion = " + iosVersion);
 
