@@ -54,7 +54,7 @@ public class AI : Player
 	}
 
 	public void SetFirstMap() {
-		spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap(1);
+		spline.computer = StageManager.Instance.GetNextMap(1);
 		map = spline.computer.GetComponent<Map>();
 		FillTargets();
 
@@ -72,7 +72,7 @@ public class AI : Player
 		dcUtil.Log("AI.spline.onEndReached");
 		// Asks for the map after the current Level; a null result means no more maps, and the AI
 		// stays on its finished spline.
-		spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap(Level + 1);
+		spline.computer = StageManager.Instance.GetNextMap(Level + 1);
 
 		if(spline.computer == null) {
 			return;
@@ -86,11 +86,11 @@ public class AI : Player
 
 		// After the last track the rival stops and drifts to a random lateral spot within the road
 		// width.
-		if(Track >= MonoSingleton<RaceManager>.Instance.GetStageListLength())
+		if(Track >= RaceManager.Instance.GetStageListLength())
         {
             BreakMove();
 
-			ball.transform.DOLocalMoveX(Random.Range(-MonoSingleton<GameLogic>.Instance.GetRoadWidth(), MonoSingleton<GameLogic>.Instance.GetRoadWidth()), 0.5f);
+			ball.transform.DOLocalMoveX(Random.Range(-GameLogic.Instance.GetRoadWidth(), GameLogic.Instance.GetRoadWidth()), 0.5f);
         }
 	}
 
@@ -376,7 +376,7 @@ public class AI : Player
 		BallLR.BallDirection _bDirection = _BallLR.dir;
 
 		float bx = _BallLR.ball.transform.localPosition.x;
-		float rWidth = MonoSingleton<GameLogic>.Instance.GetRoadWidth();
+		float rWidth = GameLogic.Instance.GetRoadWidth();
 
 		float px = ball.transform.localPosition.x;
 		
@@ -467,7 +467,7 @@ public class AI : Player
 	/// </summary>
 	void FixedUpdate()
 	{
-		if(MonoSingleton<GameController>.Instance.IsPlaying() == false)
+		if(GameController.Instance.IsPlaying() == false)
         {
             return;
         }
@@ -545,6 +545,6 @@ public class AI : Player
     public override void SetRank(int rank)
     {
         Rank = rank;
-        textRank.text = MonoSingleton<RaceManager>.Instance.curInfo.MakeRankString(rank);
+        textRank.text = RaceManager.Instance.curInfo.MakeRankString(rank);
     }
 }

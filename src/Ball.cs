@@ -29,12 +29,12 @@ public class Ball : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if(MonoSingleton<GameController>.Instance.IsPlaying() == false)
+		if(GameController.Instance.IsPlaying() == false)
         {
             return;
         }
 
-		Player player = MonoSingleton<GameController>.Instance.FindPlayer(other.gameObject);
+		Player player = GameController.Instance.FindPlayer(other.gameObject);
 
 		if(player == null)
         {
@@ -73,7 +73,7 @@ public class Ball : MonoBehaviour
 		} else {
 			dcUtil.Log("dead");
 			if(isPlayer) {
-				MonoSingleton<GameLogic>.Instance.Dead(true);
+				GameLogic.Instance.Dead(true);
 			} else {
 				player.Dead(true);
 			}
@@ -96,19 +96,19 @@ public class Ball : MonoBehaviour
 		if(isPlayer && Player.Instance.scoreType == Player.ScoreType.BALL || Player.Instance.scoreType == Player.ScoreType.REDBALL && gameObject.CompareTag("Red") )
 		{
 			if(GameLogic.gameMode == GameMode.STAGEMODE) {
-				int point = MonoSingleton<StageModeManager>.Instance.BallScore();
-				MonoSingleton<GameInfo>.Instance.IncreaseScore( point );
+				int point = StageModeManager.Instance.BallScore();
+				GameInfo.Instance.IncreaseScore( point );
 				
 				Player.Instance.ShowGainPoint(point, gameObject, false);
-				MonoSingleton<UI>.Instance.ingame.ShowPointAnimation();
+				UI.Instance.ingame.ShowPointAnimation();
 			}
 			else
 			{
 				int balls = Player.Instance.BallScore;
-				MonoSingleton<GameInfo>.Instance.IncreaseScore( balls );
+				GameInfo.Instance.IncreaseScore( balls );
 				
 				Player.Instance.ShowGainPoint(balls, gameObject, false);
-				MonoSingleton<UI>.Instance.ingame.ShowPointAnimation();
+				UI.Instance.ingame.ShowPointAnimation();
 				
 				// Balls tied to an avoid area add score but do not count toward GainedBall.
 				if(avoidArea == null)
@@ -122,11 +122,11 @@ public class Ball : MonoBehaviour
 		if(isPlayer)
 		{
 			dcUtil.Vibrate(VibrateLevel.Light);
-			MonoSingleton<SoundFx>.Instance.PlayBallFx();
+			SoundFx.Instance.PlayBallFx();
 
 			WordObject wordObject = GetComponent<WordObject>();
 			if(wordObject != null) {
-				MonoSingleton<WordManager>.Instance.GainWord(wordObject.character);
+				WordManager.Instance.GainWord(wordObject.character);
 			}
 		}
 
@@ -144,19 +144,19 @@ public class Ball : MonoBehaviour
 		{
 			Player.Instance.IncreaseCombo();
 			if(GameLogic.gameMode == GameMode.STAGEMODE) {
-				int point = MonoSingleton<StageModeManager>.Instance.BallScore();
-				MonoSingleton<GameInfo>.Instance.IncreaseScore( point );
+				int point = StageModeManager.Instance.BallScore();
+				GameInfo.Instance.IncreaseScore( point );
 				
 				Player.Instance.ShowGainPoint(point, gameObject, false);
-				MonoSingleton<UI>.Instance.ingame.ShowPointAnimation();
+				UI.Instance.ingame.ShowPointAnimation();
 			}
 			else
 			{
 				int balls = Player.Instance.BallScore;
-				MonoSingleton<GameInfo>.Instance.IncreaseScore( balls );
+				GameInfo.Instance.IncreaseScore( balls );
 
 				Player.Instance.ShowGainPoint(balls, gameObject, true);
-				MonoSingleton<UI>.Instance.ingame.ShowPointAnimation();
+				UI.Instance.ingame.ShowPointAnimation();
 
 				if(avoidArea == null)
 				{
@@ -172,7 +172,7 @@ public class Ball : MonoBehaviour
 		if(isPlayer)
 		{
 			dcUtil.Vibrate(VibrateLevel.Heavy);
-			MonoSingleton<SoundFx>.Instance.PlayBallStripe();
+			SoundFx.Instance.PlayBallStripe();
 		}
 	}
 }

@@ -59,7 +59,7 @@ public class ClassicManager : MonoSingleton<ClassicManager>
             return;
         }
 
-        MonoSingleton<GameInfo>.Instance.Score = 0;
+        GameInfo.Instance.Score = 0;
 
         bComplete = false;
         timer = 0;
@@ -69,17 +69,17 @@ public class ClassicManager : MonoSingleton<ClassicManager>
         GameLogic.gameMode = GameMode.CLASSIC;
         curInfo.OnStart();
 
-        MonoSingleton<StageManager>.Instance.Init();
+        StageManager.Instance.Init();
         // Stage ids are 1-based; stageList is 0-based.
-        MonoSingleton<StageManager>.Instance.GenerateChallengeMap(stageList[id - 1]);
-        MonoSingleton<StageManager>.Instance.ChangeOriginSize();
+        StageManager.Instance.GenerateChallengeMap(stageList[id - 1]);
+        StageManager.Instance.ChangeOriginSize();
         GameInfo.LogEventChallengeBegin("CLASSIC", id);
     }
 
     public void OnStart()
     {
-        MonoSingleton<UI>.Instance.challengeReady.gameObject.SetActive(false);
-        MonoSingleton<GameController>.Instance.gamestateReady.End();
+        UI.Instance.challengeReady.gameObject.SetActive(false);
+        GameController.Instance.gamestateReady.End();
     }
 
     public void OnEndReached() {
@@ -93,9 +93,9 @@ public class ClassicManager : MonoSingleton<ClassicManager>
 	public void EndReached() {
 		dcUtil.Log("spline.onEndReached");
 
-        MonoSingleton<StageManager>.Instance.GenerateChallengeMap(stageList[curStageId - 1]);
+        StageManager.Instance.GenerateChallengeMap(stageList[curStageId - 1]);
 		
-		Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		Player.Instance.spline.computer = StageManager.Instance.GetNextMap();
         Player.Instance.spline.Restart(0.0d);
 		
 		Player.Instance.LevelUp();
@@ -143,12 +143,12 @@ public class ClassicManager : MonoSingleton<ClassicManager>
                 timer += Time.deltaTime;
 
                 // Shows whole seconds left, truncated, e.g. 30 - 12.7 = 17.
-                MonoSingleton<UI>.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
+                UI.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
 
                 if (timer > curInfo.time)
                 {
-                	MonoSingleton<GameLogic>.Instance.Dead(false);
-                    MonoSingleton<UI>.Instance.challengeFail.textFail.text = "TIME OVER";
+                	GameLogic.Instance.Dead(false);
+                    UI.Instance.challengeFail.textFail.text = "TIME OVER";
                 }
             }
         }
@@ -165,35 +165,35 @@ public class ClassicManager : MonoSingleton<ClassicManager>
         Player.Instance.BecomeInvincible(false, 3);
         Camera.main.GetComponent<GrayScale>().ScaleAmount = 1f;
 
-        MonoSingleton<UI>.Instance.challengeComplete.Show();
-        MonoSingleton<UI>.Instance.ingame.gameObject.SetActive(false);
+        UI.Instance.challengeComplete.Show();
+        UI.Instance.ingame.gameObject.SetActive(false);
 
-        MonoSingleton<GameInfo>.Instance.IncreaseGameStat("CLEARCLASSIC", 1);
+        GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC", 1);
 
         DOTween.Sequence().AppendInterval(1.5f).AppendCallback(() =>
         {
-            MonoSingleton<GameController>.Instance.SetGameState(GameController.State.END);
+            GameController.Instance.SetGameState(GameController.State.END);
             Player.Instance.BreakMove();
         });
 
 		// Clear is read before AsClear so bChallengeClear flags only a first clear.
 		if (curInfo.IsCleared() == false)
 		{
-			MonoSingleton<StageManager>.Instance.bChallengeClear = true;
+			StageManager.Instance.bChallengeClear = true;
 		}
 
 		curInfo.AsClear();
 
-		MonoSingleton<GameInfo>.Instance.ForceAds = true;
+		GameInfo.Instance.ForceAds = true;
 
 		GameController.bShowChallenge = true;
 
         Player.Instance.ShowChallengeCompleteFx();
 
         GameInfo.LogEventChallengeComplete("CLASSIC", curStageId);
-        if(MonoSingleton<GameInfo>.Instance.UseChallengeMap)
+        if(GameInfo.Instance.UseChallengeMap)
         {
-            MonoSingleton<GameInfo>.Instance.UpdateLastChallengeStage(MonoSingleton<StageManager>.Instance.challengeLastStage + 1);
+            GameInfo.Instance.UpdateLastChallengeStage(StageManager.Instance.challengeLastStage + 1);
         }
     }
 
@@ -208,13 +208,13 @@ public class ClassicManager : MonoSingleton<ClassicManager>
 
     public void OnFail()
 	{
-		MonoSingleton<UI>.Instance.challengeFail.Show();
+		UI.Instance.challengeFail.Show();
 	}
 
     public void OnGoMain()
     {
-        MonoSingleton<UI>.Instance.fade.gameObject.SetActive(true);
-        MonoSingleton<GameController>.Instance.gamestateEnd.OnGoMain();
+        UI.Instance.fade.gameObject.SetActive(true);
+        GameController.Instance.gamestateEnd.OnGoMain();
 
         GameController.bShowChallenge = true;
 
@@ -231,7 +231,7 @@ public class ClassicManager : MonoSingleton<ClassicManager>
 	{
 		timer = 0;
 
-		MonoSingleton<UI>.Instance.challengeFail.textFail.text = "FAIL";
+		UI.Instance.challengeFail.textFail.text = "FAIL";
 
         GameInfo.LogEventChallengeRevive("CLASSIC", curStageId);
         UIChallenge.prevStageId = 0;

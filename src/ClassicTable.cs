@@ -68,7 +68,7 @@ public class ClassicTable : ChallengeInfo
 
 	public bool CheckSuccess()
 	{
-		if(MonoSingleton<GameInfo>.Instance.Score >= value)
+		if(GameInfo.Instance.Score >= value)
         {
             return true;
         }

@@ -61,7 +61,7 @@ public class GameController : MonoSingleton<GameController>
 	/// </summary>
 	void Start()
 	{
-		if(MonoSingleton<StageManager>.Instance.devMode == DEVMODE.UI)
+		if(StageManager.Instance.devMode == DEVMODE.UI)
 		{
 			UI.Instance.ready.gameObject.SetActive(true);
 			UI.Instance.ready.Show();

@@ -36,29 +36,29 @@ public class IAPPurchase : MonoBehaviour, IPurchaseDelegate
 				VoodooSauce.HideBanner();
 				VoodooSauce.HideCrossPromo();
 
-				if( MonoSingleton<UI>.Instance != null ) {
-					MonoSingleton<UI>.Instance.ready.CheckPremium();
-					MonoSingleton<UI>.Instance.ready.OnShop();
-					MonoSingleton<UI>.Instance.noticePopup.Show( "Success to remove Ads!", null, null );
+				if( UI.Instance != null ) {
+					UI.Instance.ready.CheckPremium();
+					UI.Instance.ready.OnShop();
+					UI.Instance.noticePopup.Show( "Success to remove Ads!", null, null );
 				}
 			}
 		}
 		else 
 		if( productId == productId2 ) {
 			// Unlike the ads branch, this does not check for a null UI or controller.
-			MonoSingleton<GameController>.Instance.gamestateEnd.OnBuyReviveLifeSuccess();
+			GameController.Instance.gamestateEnd.OnBuyReviveLifeSuccess();
 		}
 		else
 		if( productId == coin1 ) {
-			MonoSingleton<UI>.Instance.ready.OnSuccessBuyCoin( productId );
+			UI.Instance.ready.OnSuccessBuyCoin( productId );
 		}
 		else
 		if( productId == coin2 ) {
-			MonoSingleton<UI>.Instance.ready.OnSuccessBuyCoin( productId );
+			UI.Instance.ready.OnSuccessBuyCoin( productId );
 		}
 		else
 		if( productId == coin3 ) {
-			MonoSingleton<UI>.Instance.ready.OnSuccessBuyCoin( productId );
+			UI.Instance.ready.OnSuccessBuyCoin( productId );
 		}
 	}
 
@@ -71,8 +71,8 @@ public class IAPPurchase : MonoBehaviour, IPurchaseDelegate
 			OnPurchaseComplete( productId );
 		}
 		else {
-			if( MonoSingleton<UI>.Instance != null ) {
-				MonoSingleton<UI>.Instance.noticePopup.Show( reason.ToString(), null, null );
+			if( UI.Instance != null ) {
+				UI.Instance.noticePopup.Show( reason.ToString(), null, null );
 			}
 		}
 	}

@@ -4,10 +4,10 @@ public class LevelJump : MonoBehaviour
 {
 	void OnTriggerEnter(Collider other)
 	{
-		if( MonoSingleton<GameController>.Instance.IsPlaying() == false )
+		if( GameController.Instance.IsPlaying() == false )
 			return;
 
-		Player player = MonoSingleton<GameController>.Instance.FindPlayer( other.gameObject );
+		Player player = GameController.Instance.FindPlayer( other.gameObject );
 		if( player == null )
 			return;
 
@@ -16,10 +16,10 @@ public class LevelJump : MonoBehaviour
 		
 		// The next stage is generated before the spline is switched, so that GetNextMap has a map
 		// to return.
-		MonoSingleton<StageManager>.Instance.Generate( 1, 0.5f);
+		StageManager.Instance.Generate( 1, 0.5f);
 
 		player.spline.autoFollow = false;
-		player.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		player.spline.computer = StageManager.Instance.GetNextMap();
 		player.StageJump();
 		player.LevelUp();
 

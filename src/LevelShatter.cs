@@ -6,7 +6,7 @@ public class LevelShatter : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if( MonoSingleton<GameController>.Instance.IsPlaying() == false )
+		if( GameController.Instance.IsPlaying() == false )
 			return;
 
 		dcUtil.Vibrate( VibrateLevel.Medium );

@@ -49,7 +49,7 @@ public class Map : MonoBehaviour
 			// The pool key is the first word of the placeholder name, so "GateLR (3)" maps to
 			// "GateLR".
 			string[] arrType = child.name.Split(' ');
-			GameObject obj = MonoSingleton<ObjectManager>.Instance.GetObject( arrType[0] );
+			GameObject obj = ObjectManager.Instance.GetObject( arrType[0] );
 			if( obj != null ) {
 				obj.transform.position = child.transform.position;
 				obj.transform.localScale = child.transform.localScale;
@@ -137,7 +137,7 @@ public class Map : MonoBehaviour
         
         // Only one city per map; it goes back to the pool in ReleaseTemp.
         if (GameLogic.gameMode == GameMode.ENDLESS && city == null) {
-			if (MonoSingleton<StageManager>.Instance.devMode == DEVMODE.GREENBG) return;
+			if (StageManager.Instance.devMode == DEVMODE.GREENBG) return;
 			city = ObjectManager.Instance.GetObject("City");
 			
 			if( city != null ) {
@@ -192,7 +192,7 @@ public class Map : MonoBehaviour
 
 			
 			string[] arrType = tr.name.Split(' ');
-			GameObject obj = MonoSingleton<ObjectManager>.Instance.GetObject( arrType[0] );
+			GameObject obj = ObjectManager.Instance.GetObject( arrType[0] );
 			if( obj == null )
 				continue;
 
@@ -206,13 +206,13 @@ public class Map : MonoBehaviour
 			obj.SetActive( true );
 
 			// Guide arrows use a shared budget across maps, so only the first Red objects get one.
-			if( MonoSingleton<StageManager>.Instance.guideArrowCount > 0 ) {
+			if( StageManager.Instance.guideArrowCount > 0 ) {
 				if( obj.CompareTag( "Red" ) ) {
 					// Arrows are instantiated rather than pooled, so they are destroyed in
 					// ReleaseTemp.
-					GameObject guideArrow = GameObject.Instantiate( MonoSingleton<StageManager>.Instance.guideArrow, obj.transform );
+					GameObject guideArrow = GameObject.Instantiate( StageManager.Instance.guideArrow, obj.transform );
 					guideArrows.Add( guideArrow );
-					MonoSingleton<StageManager>.Instance.guideArrowCount--;
+					StageManager.Instance.guideArrowCount--;
 				}
 			}
 
@@ -266,7 +266,7 @@ public class Map : MonoBehaviour
 			GameObject obj = poolObjects[i];
 			if( obj != null ) {
 				// Objects are pushed back under their object name as the pool key.
-				MonoSingleton<ObjectManager>.Instance.PushObject( obj.name, obj );
+				ObjectManager.Instance.PushObject( obj.name, obj );
 			}
 		}
 
@@ -282,7 +282,7 @@ public class Map : MonoBehaviour
 		}
 
 		if (city != null) {
-			MonoSingleton<ObjectManager>.Instance.PushObject(city.name, city);
+			ObjectManager.Instance.PushObject(city.name, city);
 			city = null;
 		}
 	}
@@ -323,7 +323,7 @@ public class Map : MonoBehaviour
 
     public void SetMiniMap()
     {
-        MonoSingleton<UI>.Instance.ingame.minimap.SetMiniMap(minimap);
+        UI.Instance.ingame.minimap.SetMiniMap(minimap);
     }
 
     public float GetRoadWidth()

@@ -26,7 +26,7 @@ public class MiniMap : MonoBehaviour
 		dcUtil.Log( "MiniMap.OnDestroy" );
 		
 		if( curMinimap != null ) {
-			MonoSingleton<StageManager>.Instance.PushMinimap( curMinimap.gameObject );
+			StageManager.Instance.PushMinimap( curMinimap.gameObject );
 			curMinimap.gameObject.SetActive( false );
 			curMinimap = null;
 		}
@@ -41,10 +41,10 @@ public class MiniMap : MonoBehaviour
 
 		gameObject.SetActive( true );
 
-		red = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapRed;
-		green = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapGreen;
-		yellow = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapYellow;
-		purple = MonoSingleton<SkinManager>.Instance.curSkinInfo.minimapPurple;
+		red = SkinManager.Instance.curSkinInfo.minimapRed;
+		green = SkinManager.Instance.curSkinInfo.minimapGreen;
+		yellow = SkinManager.Instance.curSkinInfo.minimapYellow;
+		purple = SkinManager.Instance.curSkinInfo.minimapPurple;
 	}
 
 	public void SetMiniMap( SplineComputer minimap )
@@ -63,7 +63,7 @@ public class MiniMap : MonoBehaviour
 
 		// The previous spline goes back to the pool before it is replaced.
 		if( curMinimap != null ) {
-			MonoSingleton<StageManager>.Instance.PushMinimap( curMinimap.gameObject );
+			StageManager.Instance.PushMinimap( curMinimap.gameObject );
 			curMinimap.gameObject.SetActive( false );
 		}
 

@@ -16,6 +16,6 @@ public class MissChecker : MonoBehaviour
 
 		// The miss is shown only when CancelCombo reports that there was a combo to cancel.
 		if( Player.Instance.CancelCombo() == true )
-			MonoSingleton<UI>.Instance.ingame.ShowMiss();
+			UI.Instance.ingame.ShowMiss();
 	}
 }

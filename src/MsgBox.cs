@@ -23,7 +23,7 @@ public class MsgBox : MonoBehaviour
 		var enable = isActiveAndEnabled;
 		gameObject.SetActive(true);
 		// Paired with the removal in OnClose.
-		MonoSingleton<GameInfo>.Instance.AddPopup(this);
+		GameInfo.Instance.AddPopup(this);
 
 		if (!enable)
 		{
@@ -137,7 +137,7 @@ public class MsgBox : MonoBehaviour
 
 	public void OnYes()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		// The yes callback waits for the close animation and is cleared after it runs, so it fires
 		// once.
 		OnClose(()=>
@@ -152,7 +152,7 @@ public class MsgBox : MonoBehaviour
 
 	public void OnNo()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		// Unlike OnYes, the no callback runs before the box starts closing.
 		if (onNo != null)
 		{
@@ -165,7 +165,7 @@ public class MsgBox : MonoBehaviour
 
 	public void OnClose(System.Action callback)
 	{
-		MonoSingleton<GameInfo>.Instance.popupList.Remove(this);
+		GameInfo.Instance.popupList.Remove(this);
 		CloseAnimation(callback);
 	}
 }

@@ -6,10 +6,10 @@ public class Platform : MonoBehaviour
 	{
 		dcUtil.Log( "JumpBox.OnTriggerEnter" );
 
-		if( MonoSingleton<GameController>.Instance.IsPlaying() == false )
+		if( GameController.Instance.IsPlaying() == false )
 			return;
 
-		Player player = MonoSingleton<GameController>.Instance.FindPlayer( other.gameObject );
+		Player player = GameController.Instance.FindPlayer( other.gameObject );
 		if( player == null )
 			return;
 		
@@ -23,10 +23,10 @@ public class Platform : MonoBehaviour
 		if( Player.Instance.scoreType == Player.ScoreType.JUMP && bPlayer == true ) {
 			int point = Player.Instance.BallScore;
 
-			MonoSingleton<GameInfo>.Instance.IncreaseScore( point );
+			GameInfo.Instance.IncreaseScore( point );
 			Player.Instance.ShowGainPoint( point, this.gameObject, false );
 
-			MonoSingleton<UI>.Instance.ingame.ShowPointAnimation();
+			UI.Instance.ingame.ShowPointAnimation();
 		}
 
 		player.Jump();
@@ -36,7 +36,7 @@ public class Platform : MonoBehaviour
 
 		if( bPlayer == true ) {
 			dcUtil.Vibrate( VibrateLevel.Medium );
-			MonoSingleton<SoundFx>.Instance.PlayJump();
+			SoundFx.Instance.PlayJump();
 		}
 	}
 }

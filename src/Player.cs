@@ -112,7 +112,7 @@ public class Player : MonoBehaviour
 	{
 		cameraPos = Camera.main.transform.localPosition;
 
-		spline.computer = MonoSingleton<StageManager>.Instance.origin;
+		spline.computer = StageManager.Instance.origin;
 		spline.Restart(0);
 
 		InitTail();
@@ -124,7 +124,7 @@ public class Player : MonoBehaviour
 		if (this != Instance)
 			return;
 
-		if (MonoSingleton<GameController>.Instance.IsPlaying() == false || IsLive == false)
+		if (GameController.Instance.IsPlaying() == false || IsLive == false)
 		{
 			bDragging = false;
 			return;
@@ -135,7 +135,7 @@ public class Player : MonoBehaviour
 		{
 			bStarted = true;
 			if (GameLogic.gameMode == GameMode.ENDLESS)
-				MonoSingleton<StageManager>.Instance.InitMinimap();
+				StageManager.Instance.InitMinimap();
 		}
 
 		Steer();
@@ -144,7 +144,7 @@ public class Player : MonoBehaviour
 		{
 			invincibleDuration -= Time.deltaTime;
 			if (bShowReviveTimer)
-				MonoSingleton<UI>.Instance.ingame.ShowReviveTimer(Mathf.CeilToInt(invincibleDuration));
+				UI.Instance.ingame.ShowReviveTimer(Mathf.CeilToInt(invincibleDuration));
 
 			if (invincibleDuration <= 0)
 			{
@@ -152,7 +152,7 @@ public class Player : MonoBehaviour
 				if (bShowReviveTimer)
 				{
 					bShowReviveTimer = false;
-					MonoSingleton<UI>.Instance.ingame.HideReviveTimer();
+					UI.Instance.ingame.HideReviveTimer();
 				}
 			}
 		}
@@ -172,15 +172,15 @@ public class Player : MonoBehaviour
 				bGainedBall = false;
 		}
 
-		MonoSingleton<GameLogic>.Instance.CheckSuccess();
+		GameLogic.Instance.CheckSuccess();
 
 		// Race mode's point label is the rank.
-		int point = GameLogic.gameMode == GameMode.RACE ? Rank : (int)MonoSingleton<GameInfo>.Instance.Score;
-		MonoSingleton<UI>.Instance.ingame.UpdatePoint(point);
-		MonoSingleton<UI>.Instance.ingame.minimap.UpdateMiniMap();
+		int point = GameLogic.gameMode == GameMode.RACE ? Rank : (int)GameInfo.Instance.Score;
+		UI.Instance.ingame.UpdatePoint(point);
+		UI.Instance.ingame.minimap.UpdateMiniMap();
 
 		if (GameLogic.gameMode == GameMode.STAGEMODE)
-			MonoSingleton<StageModeManager>.Instance.UpdateProgress();
+			StageModeManager.Instance.UpdateProgress();
 	}
 
 	/// <summary>
@@ -203,7 +203,7 @@ public class Player : MonoBehaviour
 			return;
 		}
 
-		float width = MonoSingleton<GameLogic>.Instance.GetRoadWidth();
+		float width = GameLogic.Instance.GetRoadWidth();
 		Vector3 pos = ball.transform.localPosition;
 		pos.x = Mathf.Clamp(pos.x + (x - lastPointerX) * sensitivity, -width, width);
 		ball.transform.localPosition = pos;
@@ -235,7 +235,7 @@ public class Player : MonoBehaviour
 		dcUtil.Vibrate(VibrateLevel.Heavy);
 
 		// The only way into the end screen.
-		MonoSingleton<GameController>.Instance.gamestateInGame.End();
+		GameController.Instance.gamestateInGame.End();
 	}
 
 	/// <summary>Called before the in-game state begins again, which restores speed and tail.</summary>
@@ -266,11 +266,11 @@ public class Player : MonoBehaviour
 
 		if (VoodooSauce.GetPlayerCohort() == "CHANGE_UI_SKIN")
 		{
-			MonoSingleton<UI>.Instance.ingame.UpdateRankNew();
+			UI.Instance.ingame.UpdateRankNew();
 		}
 		else
 		{
-			MonoSingleton<UI>.Instance.ingame.raceTh.text = MonoSingleton<RaceManager>.Instance.curInfo.GetThString(rank);
+			UI.Instance.ingame.raceTh.text = RaceManager.Instance.curInfo.GetThString(rank);
 		}
 	}
 
@@ -422,7 +422,7 @@ public class Player : MonoBehaviour
 			spline.autoFollow = true;
 			IsJumping = false;
 
-			MonoSingleton<UI>.Instance.ingame.ShowTrack();
+			UI.Instance.ingame.ShowTrack();
 			Map map = spline.computer.GetComponent<Map>();
 			if (map)
 				map.SetMiniMap();
@@ -437,15 +437,15 @@ public class Player : MonoBehaviour
 
 		if (this == Instance)
 		{
-			MonoSingleton<UI>.Instance.ingame.minimap.SetColor(color);
-			MonoSingleton<StageManager>.Instance.ChangeCityColor(color);
+			UI.Instance.ingame.minimap.SetColor(color);
+			StageManager.Instance.ChangeCityColor(color);
 		}
 	}
 
 	/// <summary>The sphere takes the material of the skin's ball of its colour.</summary>
 	void ApplyColor()
 	{
-		SkinInfo info = skinInfo != null ? skinInfo : MonoSingleton<SkinManager>.Instance.curSkinInfo;
+		SkinInfo info = skinInfo != null ? skinInfo : SkinManager.Instance.curSkinInfo;
 
 		GameObject prefab = null;
 		switch (sphere.tag)
@@ -463,7 +463,7 @@ public class Player : MonoBehaviour
 	/// <summary>An AI's skin, one of SkinManager.aiSkinList.</summary>
 	public void InitSkin(int skinId)
 	{
-		skinInfo = MonoSingleton<SkinManager>.Instance.GetSkinInfo(skinId);
+		skinInfo = SkinManager.Instance.GetSkinInfo(skinId);
 		ApplyColor();
 	}
 
@@ -473,7 +473,7 @@ public class Player : MonoBehaviour
 	/// </summary>
 	public void InitTail()
 	{
-		GameObject prefab = MonoSingleton<TailManager>.Instance.curInfo.tail;
+		GameObject prefab = TailManager.Instance.curInfo.tail;
 		bool active = tail.activeSelf;
 		Transform parent = tail.transform.parent;
 		Destroy(tail);
@@ -511,7 +511,7 @@ public class Player : MonoBehaviour
 		ShowPooledFx("FxPoint", pos, 1.0f);
 
 		if (isCombo)
-			MonoSingleton<UI>.Instance.ingame.ShowPerfect(ComboCount, pos);
+			UI.Instance.ingame.ShowPerfect(ComboCount, pos);
 	}
 
 	/// <summary>Flies a collected letter to its slot in the word on screen.</summary>
@@ -547,13 +547,13 @@ public class Player : MonoBehaviour
 	/// </summary>
 	void ShowPooledFx(string name, Vector3 pos, float pushDelay)
 	{
-		GameObject fx = MonoSingleton<ObjectManager>.Instance.GetObject(name);
+		GameObject fx = ObjectManager.Instance.GetObject(name);
 		if (fx == null)
 			return;
 
 		fx.transform.position = pos;
 		fx.SetActive(true);
-		MonoSingleton<ObjectManager>.Instance.PushObject(name, fx, pushDelay);
+		ObjectManager.Instance.PushObject(name, fx, pushDelay);
 	}
 
 	public void ShowChallengeCompleteFx()
@@ -613,8 +613,8 @@ public class Player : MonoBehaviour
 	/// <summary>Challenges start from the normal origin with the camera in its play position.</summary>
 	public void SetCameraAsNormal()
 	{
-		MonoSingleton<StageManager>.Instance.SetOriginNormal();
-		spline.computer = MonoSingleton<StageManager>.Instance.origin;
+		StageManager.Instance.SetOriginNormal();
+		spline.computer = StageManager.Instance.origin;
 		spline.Restart(0);
 
 		StopCameraAnimation();

@@ -58,7 +58,7 @@ public partial class RaceManager : MonoSingleton<RaceManager>
     {
         SetNearRankImage();
 
-		MonoSingleton<UI>.Instance.ingame.UpdateRankNew();
+		UI.Instance.ingame.UpdateRankNew();
     }
 
     public void ShowFestivalFx(Vector3 pos)

@@ -217,7 +217,7 @@ public partial class RaceManager : MonoSingleton<RaceManager>
         if(VoodooSauce.GetPlayerCohort() == "CHANGE_UI_SKIN") {
             UI.Instance.ingame.InitRaceNewAIProgress(aiList.Count);
             // Runs after a 0.1 s delay rather than immediately.
-            MonoSingleton<dcUtil>.Instance.DelayCallback(delegate {
+            dcUtil.Instance.DelayCallback(delegate {
                 UI.Instance.challengeReady.UpdateRaceNewAIProgress();
             }, 0.1f);
         }

@@ -52,7 +52,7 @@ public class RoadManager : MonoSingleton<RoadManager>
         roadId = id;
         Init();
         PlayerPrefs.SetInt("ROADID", roadId);
-        MonoSingleton<StageManager>.Instance.ApplyRoadMaterial();
+        StageManager.Instance.ApplyRoadMaterial();
     }
 
     /// <summary>

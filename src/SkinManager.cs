@@ -84,7 +84,7 @@ public class SkinManager : MonoSingleton<SkinManager>
         Init();
         PlayerPrefs.SetInt("SKINID", skinId);
         GameInfo.LogEventUseSkin();
-        MonoSingleton<ObjectManager>.Instance.Init();
+        ObjectManager.Instance.Init();
     }
 
     /// <summary>

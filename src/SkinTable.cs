@@ -94,7 +94,7 @@ public class SkinTable
         if (type == 0)
             return IsUnlocked() ? value : 0;
 
-        return MonoSingleton<GameInfo>.Instance.GetAchieveGameStat(type);
+        return GameInfo.Instance.GetAchieveGameStat(type);
     }
 
     public string GetDesc()

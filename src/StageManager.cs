@@ -87,7 +87,7 @@ public class StageManager : MonoSingleton<StageManager>
         // The manager and its child segments stay alive across scene loads.
         DontDestroyOnLoad(transform.gameObject);
         // Loaded once: this manager outlives scene reloads, so Awake does not run again.
-        if (!MonoSingleton<GameInfo>.Instance.dontLoadMap) LoadMaps();
+        if (!GameInfo.Instance.dontLoadMap) LoadMaps();
 
         // Players in the CHANGE_UI_SKIN cohort start from the animated origin instead of the
         // normal one.
@@ -538,7 +538,7 @@ public class StageManager : MonoSingleton<StageManager>
                     // and -1 means no goal line on this segment.
                     int goalIdx = 3;
                     // 스피드 모드
-                    if (GameLogic.gameMode == GameMode.SPEED && MonoSingleton<SpeedManager>.Instance.curInfo.value == generateCount)
+                    if (GameLogic.gameMode == GameMode.SPEED && SpeedManager.Instance.curInfo.value == generateCount)
                     {
                         goalIdx = 4;
                     }
@@ -547,7 +547,7 @@ public class StageManager : MonoSingleton<StageManager>
                     {
                         // In race mode only the segment matching the stage-list length gets a goal
                         // (index 4); the others get none.
-                        if (MonoSingleton<RaceManager>.Instance.GetStageListLength() == generateCount)
+                        if (RaceManager.Instance.GetStageListLength() == generateCount)
                         {
                             goalIdx = 4;
                         }
@@ -653,14 +653,14 @@ public class StageManager : MonoSingleton<StageManager>
                 {
                     int goalIdx = 3;
                     // 스피드 모드
-                    if (GameLogic.gameMode == GameMode.SPEED && MonoSingleton<SpeedManager>.Instance.curInfo.value == generateCount)
+                    if (GameLogic.gameMode == GameMode.SPEED && SpeedManager.Instance.curInfo.value == generateCount)
                     {
                         goalIdx = 4;
                     }
                     // 레이스 모드
                     if (GameLogic.gameMode == GameMode.RACE)
                     {
-                        if(MonoSingleton<RaceManager>.Instance.GetStageListLength() == generateCount)
+                        if(RaceManager.Instance.GetStageListLength() == generateCount)
                         {
                             goalIdx = 4;
                         }
@@ -746,7 +746,7 @@ public class StageManager : MonoSingleton<StageManager>
             {
                 int goalIdx = 3;
                 // 스피드 모드
-                if (GameLogic.gameMode == GameMode.SPEED && MonoSingleton<SpeedManager>.Instance.curInfo.value == generateCount)
+                if (GameLogic.gameMode == GameMode.SPEED && SpeedManager.Instance.curInfo.value == generateCount)
                 {
                     goalIdx = 4;
                 }
@@ -993,16 +993,16 @@ public class StageManager : MonoSingleton<StageManager>
             {
                 // Red uses city_mat1, Yellow city_mat3, Green city_mat2 and Purple city_mat4.
                 case "Red":
-                    mr.material = MonoSingleton<SkinManager>.Instance.curSkinInfo.city_mat1;
+                    mr.material = SkinManager.Instance.curSkinInfo.city_mat1;
                     break;
                 case "Yellow":
-                    mr.material = MonoSingleton<SkinManager>.Instance.curSkinInfo.city_mat3;
+                    mr.material = SkinManager.Instance.curSkinInfo.city_mat3;
                     break;
                 case "Green":
-                    mr.material = MonoSingleton<SkinManager>.Instance.curSkinInfo.city_mat2;
+                    mr.material = SkinManager.Instance.curSkinInfo.city_mat2;
                     break;
                 case "Purple":
-                    mr.material = MonoSingleton<SkinManager>.Instance.curSkinInfo.city_mat4;
+                    mr.material = SkinManager.Instance.curSkinInfo.city_mat4;
                     break;
 
 

@@ -94,22 +94,22 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 		GameLogic.gameMode = GameMode.STAGEMODE;
 		// Restores the carried score before the map is built, so the stage starts from the total
 		// of earlier clears.
-		MonoSingleton<GameInfo>.Instance.Score = StageModeScore;
+		GameInfo.Instance.Score = StageModeScore;
 
 		StageInfo stageInfo = GetStageInfo(id);
 		if (stageInfo != null)
 		{
-			MonoSingleton<StageManager>.Instance.Init();
-			MonoSingleton<StageManager>.Instance.GenerateChallengeMapImmediately(stageInfo.stageList, stageInfo.stageList.Length);
-			MonoSingleton<StageManager>.Instance.ChangeOriginSize();
-			MonoSingleton<StageManager>.Instance.GenerateStageEndImmediately(stageEnd);
+			StageManager.Instance.Init();
+			StageManager.Instance.GenerateChallengeMapImmediately(stageInfo.stageList, stageInfo.stageList.Length);
+			StageManager.Instance.ChangeOriginSize();
+			StageManager.Instance.GenerateStageEndImmediately(stageEnd);
 		}
 
 	}
 
 	public void OnStart()
 	{
-		MonoSingleton<UI>.Instance.ingame.panelTapToStart.SetActive(false);
+		UI.Instance.ingame.panelTapToStart.SetActive(false);
 
 		// Cleared here so that SetSpeed, called next, does not exit early after a previous clear.
 		bClearLastGame = false;
@@ -118,7 +118,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 
 		Player.Instance.tail.SetActive(true);
 
-		var gameController = MonoSingleton<GameController>.Instance;
+		var gameController = GameController.Instance;
 		gameController.SetGameState(GameController.State.PLAYING);
 	}
 
@@ -131,7 +131,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 	{
 		dcUtil.Log("spline.onEndReached");
 
-		Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		Player.Instance.spline.computer = StageManager.Instance.GetNextMap();
 		Player.Instance.spline.Restart(0);
 		Player.Instance.LevelUp();
 	}
@@ -176,7 +176,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 		{
 			Player.Instance.BreakMove(() =>
 			{
-				var gameController = MonoSingleton<GameController>.Instance;
+				var gameController = GameController.Instance;
 				gameController.SetGameState(GameController.State.END);
 
 				Player.Instance.tail.SetActive(false);
@@ -196,11 +196,11 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 			timer += Time.deltaTime;
 
 			// The cast truncates toward zero, so the display shows 0 during the last second.
-			MonoSingleton<UI>.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
+			UI.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
 			if (timer > (float)curInfo.time)
 			{
-				MonoSingleton<GameLogic>.Instance.Dead();
-				MonoSingleton<UI>.Instance.challengeFail.textFail.text = "TIME OVER";
+				GameLogic.Instance.Dead();
+				UI.Instance.challengeFail.textFail.text = "TIME OVER";
 			}
 		}
 	}
@@ -221,20 +221,20 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 		Player.Instance.BecomeInvincible(duration: 3.0f);
 		Camera.main.GetComponent<GrayScale>().ScaleAmount = 1.0f;
 
-		MonoSingleton<UI>.Instance.challengeComplete.Show();
-		MonoSingleton<UI>.Instance.ingame.gameObject.SetActive(false);
+		UI.Instance.challengeComplete.Show();
+		UI.Instance.ingame.gameObject.SetActive(false);
 
 		// Saved after the ball scores of this stage, so the total carries into the next stage.
-		StageModeScore = (int)MonoSingleton<GameInfo>.Instance.Score;
-		MonoSingleton<GameInfo>.Instance.UpdateBestScore();
-		MonoSingleton<GameInfo>.Instance.IncreaseGameStat("CLEARCLASSIC");
+		StageModeScore = (int)GameInfo.Instance.Score;
+		GameInfo.Instance.UpdateBestScore();
+		GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC");
 
 		DOTween.Sequence().AppendInterval(1.5f).AppendCallback(() =>
 		{
 			StartCoroutine(GoToMain());
 		});
 
-		MonoSingleton<GameInfo>.Instance.ForceAds = true;
+		GameInfo.Instance.ForceAds = true;
 		bClearLastGame = true;
 
 		Player.Instance.ShowChallengeCompleteFx();
@@ -251,7 +251,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 	}
 	public void OnFail()
 	{
-		MonoSingleton<UI>.Instance.challengeFail.ShowStageMode();
+		UI.Instance.challengeFail.ShowStageMode();
 		// A fail drops the carried total, and the next run starts from 0 at the same stage id.
 		StageModeScore = 0;
 		bClearLastGame = false;
@@ -259,9 +259,9 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 
 	public void OnGoMain()
 	{
-		MonoSingleton<UI>.Instance.fade.gameObject.SetActive(true);
+		UI.Instance.fade.gameObject.SetActive(true);
 
-		var gameController = MonoSingleton<GameController>.Instance;
+		var gameController = GameController.Instance;
 		gameController.SetGameState(GameController.State.END);
 		Player.Instance.spline.followSpeed = 0f;
 		gameController.gamestateEnd.OnGoMain();
@@ -273,7 +273,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 	public void OnRevive()
 	{
 		timer = 0;
-		MonoSingleton<UI>.Instance.challengeFail.textFail.text = "FAIL";
+		UI.Instance.challengeFail.textFail.text = "FAIL";
 		GameInfo.LogEventChallengeRevive("CLASSIC", curStageId);
 
 		// Zeroed on revive so the challenge list does not keep the previous selection.
@@ -329,7 +329,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 			// Whole sections plus the fraction of the current spline. For example, track 2 at 50%
 			// of 4 sections fills (1+0.5)/4 = 0.375.
 			float progress = (Player.Instance.Track - 1 + Player.Instance.spline.clampedPercent) / GetStageListLength();
-			MonoSingleton<UI>.Instance.ingame.stageModeProgress.fillAmount = progress;
+			UI.Instance.ingame.stageModeProgress.fillAmount = progress;
 		}
 	}
 }

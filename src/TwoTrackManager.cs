@@ -52,7 +52,7 @@ public class TwoTrackTable : ChallengeInfo
 	/// </summary>
 	public bool CheckSuccess()
 	{
-		if (MonoSingleton<GameInfo>.Instance.Score >= value)
+		if (GameInfo.Instance.Score >= value)
 			return true;
 
 		return false;
@@ -133,18 +133,18 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		// Sets the player's score type before the map is generated.
 		curInfo.OnStart();
 
-		MonoSingleton<StageManager>.Instance.Init();
+		StageManager.Instance.Init();
 		// Builds only one section now. EndReached appends another each time the spline end is hit.
-		MonoSingleton<StageManager>.Instance.GenerateChallengeMap(stageList[id - 1].stageList, 1);
-		MonoSingleton<StageManager>.Instance.ChangeOriginSize();
+		StageManager.Instance.GenerateChallengeMap(stageList[id - 1].stageList, 1);
+		StageManager.Instance.ChangeOriginSize();
 
 		GameInfo.LogEventChallengeBegin("TWOTRACK", id);
 	}
 
 	public void OnStart()
 	{
-        MonoSingleton<UI>.Instance.challengeReady.gameObject.SetActive(false);
-        MonoSingleton<GameController>.Instance.gamestateReady.End();
+        UI.Instance.challengeReady.gameObject.SetActive(false);
+        GameController.Instance.gamestateReady.End();
 	}
 
 	public void OnEndReached()
@@ -156,8 +156,8 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 	{
 		dcUtil.Log("spline.onEndReached");
 		// Adds a section before switching, so GetNextMap has a map to return.
-		MonoSingleton<StageManager>.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1);
-		Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		StageManager.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1);
+		Player.Instance.spline.computer = StageManager.Instance.GetNextMap();
 		Player.Instance.spline.Restart(0);
 		Player.Instance.LevelUp();
 	}
@@ -184,7 +184,7 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		{
 			Player.Instance.BreakMove(() => 
 			{
-				var gameController = MonoSingleton<GameController>.Instance;
+				var gameController = GameController.Instance;
 				gameController.SetGameState(GameController.State.END);
 				
 				Player.Instance.tail.SetActive(false);
@@ -202,12 +202,12 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		{
 			timer += Time.deltaTime;
 
-			MonoSingleton<UI>.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
+			UI.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
 			// A time of 0 skips the timer, so only levels with a time value can fail by timeout.
 			if (timer > curInfo.time)
 			{
-				MonoSingleton<GameLogic>.Instance.Dead();
-				MonoSingleton<UI>.Instance.challengeFail.textFail.text = "TIME OVER";
+				GameLogic.Instance.Dead();
+				UI.Instance.challengeFail.textFail.text = "TIME OVER";
 			}
 		}
 	}
@@ -220,10 +220,10 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		Player.Instance.BecomeInvincible(duration: 3.0f);
 		Camera.main.GetComponent<GrayScale>().ScaleAmount = 1.0f;
 
-		MonoSingleton<UI>.Instance.challengeComplete.Show();
-		MonoSingleton<UI>.Instance.ingame.gameObject.SetActive(false);
+		UI.Instance.challengeComplete.Show();
+		UI.Instance.ingame.gameObject.SetActive(false);
 
-		MonoSingleton<GameInfo>.Instance.IncreaseGameStat("CLEARCLASSIC");
+		GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC");
 
 		// The 1.5 s tween delay plus the 1 s wait in GoToMain returns to main about 2.5 s after
 		// the clear.
@@ -236,7 +236,7 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		// changes before the delay ends.
 		curInfo.AsClear();
 
-		MonoSingleton<GameInfo>.Instance.ForceAds = true;
+		GameInfo.Instance.ForceAds = true;
 		// Set so the challenge list is shown when returning to main.
 		GameController.bShowChallenge = true;
 
@@ -254,14 +254,14 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 	}
 	public void OnFail()
 	{
-		MonoSingleton<UI>.Instance.challengeFail.Show();
+		UI.Instance.challengeFail.Show();
 	}
 
 	public void OnGoMain()
 	{
-		MonoSingleton<UI>.Instance.fade.gameObject.SetActive(true);
+		UI.Instance.fade.gameObject.SetActive(true);
 
-		var gameController = MonoSingleton<GameController>.Instance;
+		var gameController = GameController.Instance;
 		gameController.SetGameState(GameController.State.END);
 		Player.Instance.spline.followSpeed = 0f;
 		gameController.gamestateEnd.OnGoMain();
@@ -275,7 +275,7 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 	public void OnRevive()
 	{
 		timer = 0;
-		MonoSingleton<UI>.Instance.challengeFail.textFail.text = "FAIL";
+		UI.Instance.challengeFail.textFail.text = "FAIL";
 		GameInfo.LogEventChallengeRevive("TWOTRACK", curStageId);
 
 		UIChallenge.prevStageId = 0;	

@@ -64,7 +64,7 @@ public class UIChallenge : MonoBehaviour
 
                 if (prevStageId > 0)
                 {
-                    MonoSingleton<UI>.Instance.challengeStartPopup.Show(challengeList[curChallengeIndex].mode, prevStageId, prevStageId);
+                    UI.Instance.challengeStartPopup.Show(challengeList[curChallengeIndex].mode, prevStageId, prevStageId);
                     prevStageId = 0;
                 }
 
@@ -104,7 +104,7 @@ public class UIChallenge : MonoBehaviour
 
         // Leaves only the current panel active so the next Show opens on the same page.
         UpdateChallengePanel();
-        MonoSingleton<UI>.Instance.ready.UpdateChallengeButton();
+        UI.Instance.ready.UpdateChallengeButton();
 
         RectTransform panel = GetComponent<RectTransform>();
         if (panel)
@@ -121,7 +121,7 @@ public class UIChallenge : MonoBehaviour
             });
         }
 
-        MonoSingleton<SoundFx>.Instance.PlayClick();
+        SoundFx.Instance.PlayClick();
     }
 
     public void OnRight()
@@ -139,7 +139,7 @@ public class UIChallenge : MonoBehaviour
         };
         UpdateLRBtn();
         SetShowedNewStage();
-        MonoSingleton<SoundFx>.Instance.PlayClick();
+        SoundFx.Instance.PlayClick();
     }
 
     public void OnLeft()
@@ -153,7 +153,7 @@ public class UIChallenge : MonoBehaviour
         };
         UpdateLRBtn();
         SetShowedNewStage();
-        MonoSingleton<SoundFx>.Instance.PlayClick();
+        SoundFx.Instance.PlayClick();
     }
 
     void UpdateLRBtn()
@@ -228,16 +228,16 @@ public class UIChallenge : MonoBehaviour
         switch (panel.mode)
         {
             case GameMode.CLASSIC:
-                MonoSingleton<ClassicManager>.Instance.SetShowedStage();
+                ClassicManager.Instance.SetShowedStage();
                 break;
             case GameMode.SPEED:
-                MonoSingleton<SpeedManager>.Instance.SetShowedStage();
+                SpeedManager.Instance.SetShowedStage();
                 break;
             case GameMode.WORD:
-                MonoSingleton<WordManager>.Instance.SetShowedStage();
+                WordManager.Instance.SetShowedStage();
                 break;
             case GameMode.TWOTRACK:
-                MonoSingleton<TwoTrackManager>.Instance.SetShowedStage();
+                TwoTrackManager.Instance.SetShowedStage();
                 break;
         }
     }

@@ -19,7 +19,7 @@ public class UIChallengeButton : MonoBehaviour
     public void Start()
     {
         // In map mode Init is skipped here and is expected to be called elsewhere.
-        if (MonoSingleton<GameInfo>.Instance.UseChallengeMap) // Map형태의 챌린지에서는 별도 분기.
+        if (GameInfo.Instance.UseChallengeMap) // Map형태의 챌린지에서는 별도 분기.
             return;
 
         Init();
@@ -32,10 +32,10 @@ public class UIChallengeButton : MonoBehaviour
 
         // GetInfo's result is used without a null check, so every mode and stage pair must have an
         // entry.
-        ChallengeInfo info = MonoSingleton<GameLogic>.Instance.GetInfo(mode, stageNumber);
+        ChallengeInfo info = GameLogic.Instance.GetInfo(mode, stageNumber);
         isCleared = info.IsCleared();
 
-        if (MonoSingleton<GameInfo>.Instance.UseChallengeMap)
+        if (GameInfo.Instance.UseChallengeMap)
         {
             textNumber.gameObject.SetActive(false);
 
@@ -60,12 +60,12 @@ public class UIChallengeButton : MonoBehaviour
 
     public void OnSelect()
     {
-        MonoSingleton<SoundFx>.Instance.PlayClick();
+        SoundFx.Instance.PlayClick();
 
         // A button of the open challenge list opens the list's popup, whose yes also closes the list.
-        if (MonoSingleton<UI>.Instance.challenge.gameObject.activeSelf)
-            MonoSingleton<UI>.Instance.challengeStartPopup.Show(mode, stageNumber, buttonNumber);
+        if (UI.Instance.challenge.gameObject.activeSelf)
+            UI.Instance.challengeStartPopup.Show(mode, stageNumber, buttonNumber);
         else
-            MonoSingleton<UI>.Instance.challengeMapStartPopup.ShowChallengeMap(mode, stageNumber, buttonNumber);
+            UI.Instance.challengeMapStartPopup.ShowChallengeMap(mode, stageNumber, buttonNumber);
     }
 }

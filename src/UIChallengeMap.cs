@@ -28,7 +28,7 @@ public class UIChallengeMap : MonoBehaviour
     // LastChallengeStage is 1-based and clamped to the button count.
     public UIChallengeButton GetCurrentStageButton()
     {
-        return buttons[MonoSingleton<GameInfo>.Instance.LastChallengeStage - 1];
+        return buttons[GameInfo.Instance.LastChallengeStage - 1];
     }
 
     /// <summary>
@@ -36,18 +36,18 @@ public class UIChallengeMap : MonoBehaviour
     /// </summary>
     public void OnPlay()
     {
-        MonoSingleton<GameLogic>.Instance.LoadCurrentMission();
+        GameLogic.Instance.LoadCurrentMission();
         bLoadedRaceMap = GameLogic.gameMode == GameMode.RACE;
         OnExit();
-        MonoSingleton<GameLogic>.Instance.StartCurrentMission();
+        GameLogic.Instance.StartCurrentMission();
     }
 
     public void OnExit()
     {
         RaceManager.Instance.ShowCreatedRes();
-        MonoSingleton<UI>.Instance.ready.UpdateChallengeButton();
+        UI.Instance.ready.UpdateChallengeButton();
         gameObject.SetActive(false);
 
-        MonoSingleton<SoundFx>.Instance.PlayClick();
+        SoundFx.Instance.PlayClick();
     }
 }

@@ -12,7 +12,7 @@ public class UIChallengePanel : MonoBehaviour
 
     public void Show()
     {
-        textCount.text = string.Format("{0}/{1}", MonoSingleton<GameLogic>.Instance.GetClearCount(mode), MonoSingleton<GameLogic>.Instance.GetTableCount(mode));
+        textCount.text = string.Format("{0}/{1}", GameLogic.Instance.GetClearCount(mode), GameLogic.Instance.GetTableCount(mode));
 
         for (int i = 0; i < buttons.Length; i++)
         {

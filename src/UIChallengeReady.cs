@@ -35,11 +35,11 @@ public class UIChallengeReady : MonoBehaviour
     /// </summary>
     public void UpdateRaceNewAIProgress()
     {
-        MonoSingleton<UI>.Instance.ingame.UpdateRaceNewAIProgress();
+        UI.Instance.ingame.UpdateRaceNewAIProgress();
     }
 
     public void OnStart()
     {
-        MonoSingleton<GameLogic>.Instance.OnStart();
+        GameLogic.Instance.OnStart();
     }
 }

@@ -105,13 +105,13 @@ public class UIInGame : MonoBehaviour
                 challengeTargetPoint.gameObject.SetActive(true);
                 // Target is shown as "/N", following the current point text, e.g. value 30 gives
                 // "/30".
-                challengeTargetPoint.text = string.Format("/{0}", MonoSingleton<ClassicManager>.Instance.curInfo.value);
+                challengeTargetPoint.text = string.Format("/{0}", ClassicManager.Instance.curInfo.value);
                 // A time of zero or less means the challenge has no timer, so the seconds label
                 // and timer image stay as they are.
-                if (MonoSingleton<ClassicManager>.Instance.curInfo.time > 0)
+                if (ClassicManager.Instance.curInfo.time > 0)
                 {
                     challengeSec.gameObject.SetActive(true);
-                    challengeSec.text = string.Format("{0}", MonoSingleton<ClassicManager>.Instance.curInfo.time);
+                    challengeSec.text = string.Format("{0}", ClassicManager.Instance.curInfo.time);
                     challengeTimer.gameObject.SetActive(true);
                 }
                 textPoint = challengePoint;
@@ -119,10 +119,10 @@ public class UIInGame : MonoBehaviour
 
             case GameMode.SPEED:
                 panelSpeedMode.SetActive(true);
-                speedTargetPoint.text = string.Format("/{0}", MonoSingleton<SpeedManager>.Instance.curInfo.value);
-                if (MonoSingleton<SpeedManager>.Instance.curInfo.time > 0)
+                speedTargetPoint.text = string.Format("/{0}", SpeedManager.Instance.curInfo.value);
+                if (SpeedManager.Instance.curInfo.time > 0)
                 {
-                    speedSec.text = string.Format("{0}", MonoSingleton<SpeedManager>.Instance.curInfo.time);
+                    speedSec.text = string.Format("{0}", SpeedManager.Instance.curInfo.time);
                 }
                 textPoint = speedPoint;
                 break;
@@ -137,24 +137,24 @@ public class UIInGame : MonoBehaviour
                 else
                 {
                     panelRaceMode.SetActive(true);
-                    raceTargetRank.text = MonoSingleton<RaceManager>.Instance.curInfo.GetTargetRankString();
+                    raceTargetRank.text = RaceManager.Instance.curInfo.GetTargetRankString();
                     textPoint = racePoint;
                 }
                 break;
 
             case GameMode.WORD:
                 panelWordMode.SetActive(true);
-                wordText.text = MonoSingleton<WordManager>.Instance.curInfo.GetSubTitle();
+                wordText.text = WordManager.Instance.curInfo.GetSubTitle();
                 break;
 
             case GameMode.STAGEMODE:
                 panelStageMode.SetActive(true);
                 textPoint = textStageModePoint;
-                textPoint.text = MonoSingleton<GameInfo>.Instance.Score.ToString();
-                textStageModeBest.text = string.Format("Best : {0}", MonoSingleton<GameInfo>.Instance.BestScore);
+                textPoint.text = GameInfo.Instance.Score.ToString();
+                textStageModeBest.text = string.Format("Best : {0}", GameInfo.Instance.BestScore);
                 stageModeProgress.fillAmount = 0f;
-                textStageModeFrom.text = MonoSingleton<StageModeManager>.Instance.curStageId.ToString();
-                textStageModeTo.text = (MonoSingleton<StageModeManager>.Instance.curStageId + 1).ToString();
+                textStageModeFrom.text = StageModeManager.Instance.curStageId.ToString();
+                textStageModeTo.text = (StageModeManager.Instance.curStageId + 1).ToString();
                 // After clearing the previous stage the player waits on a tap-to-start panel with
                 // the tail hidden.
                 if (StageModeManager.bClearLastGame)
@@ -330,7 +330,7 @@ public class UIInGame : MonoBehaviour
             text.transform.localPosition += new Vector3(0f, -100f, 0f);
         }
         Destroy(go, 2f);
-        dcUtil.PlaySound(MonoSingleton<SoundFx>.Instance.newRoad);
+        dcUtil.PlaySound(SoundFx.Instance.newRoad);
     }
 
     /// <summary>
@@ -461,11 +461,11 @@ public class UIInGame : MonoBehaviour
         if (raceNewAIProgress.Length < 1)
             return;
 
-        for (int i = 0; i < MonoSingleton<RaceManager>.Instance.aiList.Count; i++)
+        for (int i = 0; i < RaceManager.Instance.aiList.Count; i++)
         {
             // Progress is clamped to 0..1 and moves the marker along x only between the From and
             // To anchors.
-            float percent = MonoSingleton<RaceManager>.Instance.aiList[i].GetCurrentRaceProgress() / MonoSingleton<RaceManager>.Instance.GetStageListLength();
+            float percent = RaceManager.Instance.aiList[i].GetCurrentRaceProgress() / RaceManager.Instance.GetStageListLength();
             if (percent < 0)
                 percent = 0f;
             if (percent > 1)
@@ -476,7 +476,7 @@ public class UIInGame : MonoBehaviour
             raceNewAIProgress[i].rectTransform.localPosition = raceCurrentPosFromNew.rectTransform.localPosition + pos;
 
             // Better rank draws on top: with 3 AIs, rank 1 gets order 103 and rank 3 gets 101.
-            raceNewAIProgress[i].GetComponent<Canvas>().sortingOrder = 100 + (MonoSingleton<RaceManager>.Instance.aiList.Count + 1) - MonoSingleton<RaceManager>.Instance.aiList[i].Rank;
+            raceNewAIProgress[i].GetComponent<Canvas>().sortingOrder = 100 + (RaceManager.Instance.aiList.Count + 1) - RaceManager.Instance.aiList[i].Rank;
         }
 
         // The player's marker at 110 stays above every AI marker while there are fewer than 9 AIs.

@@ -12,7 +12,7 @@ public class UIPopupBuyHeart : MsgBox
     {
         if (heart != null)
         {
-            heart.text = string.Format("{0}", MonoSingleton<GameInfo>.Instance.ReviveLife);
+            heart.text = string.Format("{0}", GameInfo.Instance.ReviveLife);
         }
 
         onYes = callback;

@@ -22,7 +22,7 @@ public class UIPopupChallengeStart : MsgBox
     /// </summary>
     public void Show(GameMode mode, int id, int buttonNumber)
     {
-        var data = MonoSingleton<GameLogic>.Instance.GetInfo(mode, id);
+        var data = GameLogic.Instance.GetInfo(mode, id);
         if (data != null)
         {
             switch (mode)
@@ -55,19 +55,19 @@ public class UIPopupChallengeStart : MsgBox
             if (data == null)
                 return;
 
-            MonoSingleton<GameLogic>.Instance.StartMission(mode, id);
-            MonoSingleton<UI>.Instance.challenge.OnExit();
+            GameLogic.Instance.StartMission(mode, id);
+            UI.Instance.challenge.OnExit();
 
-            MonoSingleton<UI>.Instance.ready.gameObject.SetActive(false);
+            UI.Instance.ready.gameObject.SetActive(false);
 
             switch (mode)
             {
                 case GameMode.WORD:
-                    MonoSingleton<UI>.Instance.challengeReady.ShowWordInfo(data.GetSubTitle(), data.GetDesc());
+                    UI.Instance.challengeReady.ShowWordInfo(data.GetSubTitle(), data.GetDesc());
                     break;
 
                 default:
-                    MonoSingleton<UI>.Instance.challengeReady.Show(data.GetDesc());
+                    UI.Instance.challengeReady.Show(data.GetDesc());
                     break;
             }
         });
@@ -78,7 +78,7 @@ public class UIPopupChallengeStart : MsgBox
     /// </summary>
     public void ShowChallengeMap(GameMode mode, int id, int buttonNumber)
     {
-        var data = MonoSingleton<GameLogic>.Instance.GetInfo(mode, id);
+        var data = GameLogic.Instance.GetInfo(mode, id);
 
         if (data != null)
         {
@@ -145,29 +145,29 @@ public class UIPopupChallengeStart : MsgBox
                 Player.Instance.SetCameraAsNormal();
             }
 
-            MonoSingleton<GameLogic>.Instance.StartMission(mode, id);
+            GameLogic.Instance.StartMission(mode, id);
 
             // Closes whichever challenge map the player's group uses.
             if (VoodooSauce.GetPlayerCohort() == "ADD_RACE_IN_CHALLENGE")
             {
-                MonoSingleton<UI>.Instance.challengeMap_Race.OnExit();
+                UI.Instance.challengeMap_Race.OnExit();
             }
             else
             {
-                MonoSingleton<UI>.Instance.challengeMap.OnExit();
+                UI.Instance.challengeMap.OnExit();
             }
             
 
-            MonoSingleton<UI>.Instance.ready.gameObject.SetActive(false);
+            UI.Instance.ready.gameObject.SetActive(false);
 
             switch (mode)
             {
                 case GameMode.WORD:
-                    MonoSingleton<UI>.Instance.challengeReady.ShowWordInfo(data.GetSubTitle(), data.GetDesc());
+                    UI.Instance.challengeReady.ShowWordInfo(data.GetSubTitle(), data.GetDesc());
                     break;
 
                 default:
-                    MonoSingleton<UI>.Instance.challengeReady.Show(data.GetDesc());
+                    UI.Instance.challengeReady.Show(data.GetDesc());
                     break;
             }
         });

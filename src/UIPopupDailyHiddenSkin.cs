@@ -22,9 +22,9 @@ public class UIPopupDailyHiddenSkin : MsgBox
         // length.
         for (int i = 0; i < skin.Length; i++)
         {
-            var id = MonoSingleton<SkinManager>.Instance.GetHiddenList()[i];
+            var id = SkinManager.Instance.GetHiddenList()[i];
             dcUtil.Log(id);
-            var data = MonoSingleton<SkinManager>.Instance.GetSkinInfo(id);
+            var data = SkinManager.Instance.GetSkinInfo(id);
 
             // Skins without info are skipped entirely, including their day text color.
             if (data == null)

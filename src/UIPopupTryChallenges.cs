@@ -16,12 +16,12 @@ public class UIPopupTryChallenges : MsgBox
         bool bNew = false;
         var msg = "Try Speed mode!";
 
-        for (int i = 0; i < MonoSingleton<UI>.Instance.challenge.challengeList.Length; i++)
+        for (int i = 0; i < UI.Instance.challenge.challengeList.Length; i++)
         {
-            switch (MonoSingleton<UI>.Instance.challenge.challengeList[i].mode)
+            switch (UI.Instance.challenge.challengeList[i].mode)
             {
                 case GameMode.CLASSIC:
-                    if (MonoSingleton<ClassicManager>.Instance.HasNewStage())
+                    if (ClassicManager.Instance.HasNewStage())
                     {
                         bNew = true;
                         mode = GameMode.CLASSIC;
@@ -30,7 +30,7 @@ public class UIPopupTryChallenges : MsgBox
                     break;
 
                 case GameMode.SPEED:
-                    if (MonoSingleton<SpeedManager>.Instance.HasNewStage())
+                    if (SpeedManager.Instance.HasNewStage())
                     {
                         bNew = true;
                         mode = GameMode.SPEED;
@@ -39,7 +39,7 @@ public class UIPopupTryChallenges : MsgBox
                     break;
 
                 case GameMode.WORD:
-                    if (MonoSingleton<WordManager>.Instance.HasNewStage())
+                    if (WordManager.Instance.HasNewStage())
                     {
                         bNew = true;
                         mode = GameMode.WORD;
@@ -64,7 +64,7 @@ public class UIPopupTryChallenges : MsgBox
         Show(msg,
         () =>
         {
-            MonoSingleton<UI>.Instance.challenge.Show(mode);
+            UI.Instance.challenge.Show(mode);
         }, null);
     }
 }

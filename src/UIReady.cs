@@ -61,7 +61,7 @@ public class UIReady : MonoBehaviour
 	public void OnRace(bool bClick)
 	{
 		if (bClick)
-			MonoSingleton<SoundFx>.Instance.PlayClick();
+			SoundFx.Instance.PlayClick();
 
 		// Read from the saved key, since this can run before RaceManager.Start loads it.
 		int id = PlayerPrefs.GetInt("RACE_LAST_STAGE", 1);
@@ -113,7 +113,7 @@ public class UIReady : MonoBehaviour
 	// The remove-ads button; billing reports the result to IAPPurchase.
 	public void OnNoAds()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		VoodooSauce.Purchase(IAPPurchase.productId1);
 	}
 
@@ -128,19 +128,19 @@ public class UIReady : MonoBehaviour
 
 	public void OnChallenge()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		ShowChallengeMap();
 	}
 
 	public void OnChallengeList()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		UI.Instance.challenge.Show();
 	}
 
 	public void OnStageMode()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		StageModeManager.Instance.SetShowedStage();
 		StageModeManager.Instance.StartMission();
 		GameController.Instance.gamestateReady.End();
@@ -148,7 +148,7 @@ public class UIReady : MonoBehaviour
 
 	public void OnSkin()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		UI.Instance.skin.Show();
 	}
 
@@ -163,13 +163,13 @@ public class UIReady : MonoBehaviour
 
 	public void OnWheel()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		UI.Instance.wheelOfFortune.Show();
 	}
 
 	public void OnLeaderboard()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		GameCenter.ShowLeaderboard();
 	}
 

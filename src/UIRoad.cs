@@ -13,9 +13,9 @@ public class UIRoad : ralnezo.UIList
 	public void Show ()
 	{
 		this.gameObject.SetActive (true);
-		MakeList (MonoSingleton<RoadManager>.Instance.GetMaxCount ());
+		MakeList (RoadManager.Instance.GetMaxCount ());
 
-		roadId = prevId = MonoSingleton<RoadManager>.Instance.roadId;
+		roadId = prevId = RoadManager.Instance.roadId;
 		UpdateList ();
 	}
 
@@ -27,12 +27,12 @@ public class UIRoad : ralnezo.UIList
 
 	public void OnExit ()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 
 		// A changed road is applied on close.
 		if (prevId != roadId)
 		{
-			MonoSingleton<RoadManager>.Instance.SetRoad (roadId);
+			RoadManager.Instance.SetRoad (roadId);
 		}
 
 		this.gameObject.SetActive (false);

@@ -24,10 +24,10 @@ public class UIRoadButton : MonoBehaviour
 		// roadId 0 is skipped, so an unset button keeps isUnlocked false and is drawn as locked.
 		if (roadId > 0)
 		{
-			info = MonoSingleton<RoadManager>.Instance.GetInfo (roadId);
+			info = RoadManager.Instance.GetInfo (roadId);
 			skin.sprite = info.icon;
 
-			SkinTable config = MonoSingleton<RoadManager>.Instance.GetTable (roadId);
+			SkinTable config = RoadManager.Instance.GetTable (roadId);
 
 			if (config != null)
 			{
@@ -37,7 +37,7 @@ public class UIRoadButton : MonoBehaviour
 
 			// Compares against the road list's pending choice, not the applied road, so a tap
 			// re-highlights before anything is saved.
-			if (MonoSingleton<UI>.Instance.road.roadId == roadId)
+			if (UI.Instance.road.roadId == roadId)
 			{
 				isSelected = true;
 			}
@@ -63,22 +63,22 @@ public class UIRoadButton : MonoBehaviour
 
 	public void OnSelect ()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick ();
+		SoundFx.Instance.PlayClick ();
 
 		if (!isUnlocked)
 		{
-			SkinTable config = MonoSingleton<RoadManager>.Instance.GetTable (roadId);
+			SkinTable config = RoadManager.Instance.GetTable (roadId);
 
 			if (config != null)
 			{
-				MonoSingleton<UI>.Instance.skinPopup.Show (info.icon, config);
+				UI.Instance.skinPopup.Show (info.icon, config);
 			}
 		}
 		else if (!isSelected)
 		{
 			// Only records the choice and redraws every button; nothing is applied here.
-			MonoSingleton<UI>.Instance.road.roadId = roadId;
-			MonoSingleton<UI>.Instance.road.UpdateList ();
+			UI.Instance.road.roadId = roadId;
+			UI.Instance.road.UpdateList ();
 		}
 		else
 		{
@@ -90,7 +90,7 @@ public class UIRoadButton : MonoBehaviour
 		selected.gameObject.SetActive (true);
 		unlocked.gameObject.SetActive (false);
 		gaugeBg.gameObject.SetActive (false);
-		MonoSingleton<UI>.Instance.road.curBtn = this.gameObject;
+		UI.Instance.road.curBtn = this.gameObject;
 	}
 	void AsLocked ()
 	{

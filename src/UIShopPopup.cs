@@ -51,20 +51,20 @@ public class UIShopPopup : MsgBox
 			VoodooSauce.ShowRewardedVideo ((bool bComplete) => {
 				if (bComplete) 
 				{
-					MonoSingleton<GameInfo>.Instance.Coin += 500;
-					MonoSingleton<UI>.Instance.ready.UpdateCoin ();
-					MonoSingleton<UI>.Instance.noticePopup.Show ("You gain 500 coins.", null, null);
+					GameInfo.Instance.Coin += 500;
+					UI.Instance.ready.UpdateCoin ();
+					UI.Instance.noticePopup.Show ("You gain 500 coins.", null, null);
 				} 
 				else 
 				{
-					MonoSingleton<UI>.Instance.noticePopup.Show ("Video not complete.", null, null);
+					UI.Instance.noticePopup.Show ("Video not complete.", null, null);
 				}
 			}
 				);
 		}
 		else
 		{
-			MonoSingleton<UI>.Instance.noticePopup.Show ("Not Available Yet.", null, null);
+			UI.Instance.noticePopup.Show ("Not Available Yet.", null, null);
 		}
 	}
 
@@ -72,16 +72,16 @@ public class UIShopPopup : MsgBox
 	public void OnBuyHeartWithCoin()
 	{
 		// The check and the deduction use the same 500, so the balance never goes below zero here.
-		if (MonoSingleton<GameInfo>.Instance.Coin >= 500) 
+		if (GameInfo.Instance.Coin >= 500) 
 		{
-			MonoSingleton<GameInfo>.Instance.Coin -= 500;
-			MonoSingleton<GameInfo>.Instance.ReviveLife++;
-			MonoSingleton<UI>.Instance.ready.UpdateCoin ();
-			MonoSingleton<UI>.Instance.noticePopup.Show ("You buy 1 heart.", null, null);
+			GameInfo.Instance.Coin -= 500;
+			GameInfo.Instance.ReviveLife++;
+			UI.Instance.ready.UpdateCoin ();
+			UI.Instance.noticePopup.Show ("You buy 1 heart.", null, null);
 		} 
 		else 
 		{
-			MonoSingleton<UI>.Instance.noticePopup.Show ("Not enough coin.", null, null);
+			UI.Instance.noticePopup.Show ("Not enough coin.", null, null);
 		}
 	}
 

@@ -30,36 +30,36 @@ public class UISkin : ralnezo.UIList
 	public void Show ()
 	{
 		this.gameObject.SetActive (true);
-		MakeList (MonoSingleton<SkinManager>.Instance.GetMaxCount ());
+		MakeList (SkinManager.Instance.GetMaxCount ());
 		// Scrolling stays off until the slide-in finishes, so a drag during the tween cannot fight
 		// the position set afterward.
 		scrollRect.enabled = false;
 
 		//현재 스킨 고유번호 저장
-		skinId = prevSkinId = MonoSingleton<SkinManager>.Instance.skinId;
+		skinId = prevSkinId = SkinManager.Instance.skinId;
 		
-		curCount.text = string.Format ("{0}", MonoSingleton<SkinManager>.Instance.GetUnlockedCount ());
-		maxCount.text = string.Format ("{0}", MonoSingleton<SkinManager>.Instance.GetMaxCount ());
+		curCount.text = string.Format ("{0}", SkinManager.Instance.GetUnlockedCount ());
+		maxCount.text = string.Format ("{0}", SkinManager.Instance.GetMaxCount ());
 
 		//코인버전
 		if (GameInfo.bUseCoin) 
 		{
 			panelCoin.SetActive (true);
 			panelGem.SetActive (false);
-			textCoin.text = MonoSingleton<GameInfo>.Instance.Coin.ToString();
+			textCoin.text = GameInfo.Instance.Coin.ToString();
 		} 
 		else 
 		{
 			panelCoin.SetActive (false);
 			panelGem.SetActive (true);
-			starCount.text = string.Format ("{0}", MonoSingleton<GameInfo>.Instance.Star);
+			starCount.text = string.Format ("{0}", GameInfo.Instance.Star);
 		}
 
 		PlayerPrefs.SetInt ("SKIN_NOTICE", 0);
 		PlayerPrefs.SetInt ("VISIT_SKIN", 1);
 
-		MonoSingleton<SkinManager>.Instance.ConfirmNewUnlockSkin ();
-		MonoSingleton<UI>.Instance.ready.Show ();
+		SkinManager.Instance.ConfirmNewUnlockSkin ();
+		UI.Instance.ready.Show ();
 
 		//생성된 노드들이 갖고 있는 고유번호 대입
 		for (int i = 0; i < content.transform.childCount; i++) 
@@ -136,7 +136,7 @@ public class UISkin : ralnezo.UIList
 		//코호트 조건에 적합해야 한다.
 		if (VoodooSauce.GetPlayerCohort () == "MOVE_DAILYSKIN_TO_SKINSHOP")
 		{
-			MonoSingleton<UI>.Instance.dailyHiddenSkinPopup.Show (recentGainedMask);
+			UI.Instance.dailyHiddenSkinPopup.Show (recentGainedMask);
 		}
 
 		//출력 값에 저장한다.
@@ -151,7 +151,7 @@ public class UISkin : ralnezo.UIList
 
 	public void OnExit ()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 
 		// A changed skin sends the game back to main and skips the exit slide.
 		if (ApplyChanged ())
@@ -176,17 +176,17 @@ public class UISkin : ralnezo.UIList
 	//테일창으로 이동
 	public void OnTail ()
     {
-		MonoSingleton<SoundFx>.Instance.PlayClick();
-		MonoSingleton<UI>.Instance.skin.gameObject.SetActive (false);
-		MonoSingleton<UI>.Instance.tail.Show ();
+		SoundFx.Instance.PlayClick();
+		UI.Instance.skin.gameObject.SetActive (false);
+		UI.Instance.tail.Show ();
 	}
 
 	//로드창으로 이동
 	public void OnRoad()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
-		MonoSingleton<UI>.Instance.skin.gameObject.SetActive (false);
-		MonoSingleton<UI>.Instance.road.Show ();
+		SoundFx.Instance.PlayClick();
+		UI.Instance.skin.gameObject.SetActive (false);
+		UI.Instance.road.Show ();
 	}
 
 	//변경된 설정을 적용한다.
@@ -196,10 +196,10 @@ public class UISkin : ralnezo.UIList
 		if ( prevSkinId != skinId )
 		{
 			// Set before OnGoMain, so that transition runs with ForceNoAds on.
-			MonoSingleton<GameInfo>.Instance.ForceNoAds = true;
-			MonoSingleton<GameController>.Instance.gamestateEnd.OnGoMain ();
+			GameInfo.Instance.ForceNoAds = true;
+			GameController.Instance.gamestateEnd.OnGoMain ();
 
-			MonoSingleton<SkinManager>.Instance.SetSkin (skinId);
+			SkinManager.Instance.SetSkin (skinId);
 
 			return true;
 		}

@@ -23,10 +23,10 @@ public class UISkinButton : MonoBehaviour
 		{
 			// Id 0 is excluded, leaving the button locked with no info loaded.
 			dcUtil.Log("SkinButton::Init" + skinId.ToString());
-			info = MonoSingleton<SkinManager>.Instance.GetSkinInfo ( skinId );
+			info = SkinManager.Instance.GetSkinInfo ( skinId );
 
 			// 스킨 목록에서 파라미터로 유니크값을 넘겨주어 객체를 가져온다.
-			SkinTable skinTable = MonoSingleton<SkinManager>.Instance.GetTable ( skinId );
+			SkinTable skinTable = SkinManager.Instance.GetTable ( skinId );
 			if ( skinTable != null ) 
 			{
 				// 해당 객체가 갖고 있는 수집의 x / 최대수집을 - 0 ~ 1 사이 값으로 변경한다.
@@ -36,7 +36,7 @@ public class UISkinButton : MonoBehaviour
 			}
 
 			// 스킨 리스트에 표현되는 스킨의 Id값이 현재 장착중인 스킨의 Id값과 일치하다면 true를 반환한다.
-			if ( MonoSingleton<UI>.Instance.skin.skinId == skinId ) 
+			if ( UI.Instance.skin.skinId == skinId ) 
 			{
 				isSelected = true;
 			} 
@@ -55,7 +55,7 @@ public class UISkinButton : MonoBehaviour
 				//해금되지 않았다면 hidden 스킨의 텍스쳐를 불러온다.
 				if ( !isUnlocked ) 
 				{
-					skin.sprite = MonoSingleton<SkinManager>.Instance.sprHidden;
+					skin.sprite = SkinManager.Instance.sprHidden;
 				}
 				//해금되었다면 일반 스킨 텍스쳐를 불러온다.
 				else
@@ -81,24 +81,24 @@ public class UISkinButton : MonoBehaviour
 
 	public void OnSelect ()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 
 		if ( !isUnlocked )
 		{
-			SkinTable config = MonoSingleton<SkinManager>.Instance.GetTable (skinId);
+			SkinTable config = SkinManager.Instance.GetTable (skinId);
 
 			if ( config != null )
 			{
 				// Passes the sprite shown on the button, so a locked hidden skin opens its popup
 				// with the placeholder.
-				MonoSingleton<UI>.Instance.skinPopup.Show (skin.sprite, config, info.isHiddenSkin);
+				UI.Instance.skinPopup.Show (skin.sprite, config, info.isHiddenSkin);
 			}
 		} 
 		else if ( !isSelected ) 
 		{
 			// Stores the choice on the skin list; it takes effect only when ApplyChanged runs.
-			MonoSingleton<UI>.Instance.skin.skinId = skinId;
-			MonoSingleton<UI>.Instance.skin.UpdateList ();
+			UI.Instance.skin.skinId = skinId;
+			UI.Instance.skin.UpdateList ();
 		}
 		else 
 		{
@@ -114,7 +114,7 @@ public class UISkinButton : MonoBehaviour
 		selected.gameObject.SetActive ( true );
 		unlocked.gameObject.SetActive ( false );
 		gaugeBg.gameObject.SetActive (false);
-		MonoSingleton<UI>.Instance.skin.curBtn = this.gameObject;
+		UI.Instance.skin.curBtn = this.gameObject;
 	}
 
 	//when the button is locked
@@ -127,14 +127,14 @@ public class UISkinButton : MonoBehaviour
 		// Locked hidden skins hide the gauge and show their day number instead.
 		if (info != null && info.isHiddenSkin)
 		{
-			skin.sprite = MonoSingleton<SkinManager>.Instance.sprHidden;
+			skin.sprite = SkinManager.Instance.sprHidden;
 			gaugeBg.gameObject.SetActive (false);
 
 			if ( hiddenDesc != null )
 			{
 				hiddenDesc.gameObject.SetActive (true);
 
-				SkinTable skinTable = MonoSingleton<SkinManager>.Instance.GetTable ( skinId );
+				SkinTable skinTable = SkinManager.Instance.GetTable ( skinId );
 				if ( skinTable != null )
 				{ 
 					hiddenDesc.text = string.Format( "Day {0}", skinTable.value);

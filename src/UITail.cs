@@ -26,31 +26,31 @@ public class UITail : ralnezo.UIList
 	public void Show ()
 	{
 		this.gameObject.SetActive (true);
-		MakeList (MonoSingleton<TailManager>.Instance.GetMaxCount ());
+		MakeList (TailManager.Instance.GetMaxCount ());
 		scrollRect.enabled = false;
 
 		//현재 스킨 고유번호 저장
-		curId = prevId = MonoSingleton<TailManager>.Instance.tailId;
+		curId = prevId = TailManager.Instance.tailId;
 		
-		curCount.text = string.Format ("{0}", MonoSingleton<TailManager>.Instance.GetUnlockedCount ());
-		maxCount.text = string.Format ("{0}", MonoSingleton<TailManager>.Instance.GetMaxCount ());
+		curCount.text = string.Format ("{0}", TailManager.Instance.GetUnlockedCount ());
+		maxCount.text = string.Format ("{0}", TailManager.Instance.GetMaxCount ());
 
 		//코인버전
 		if (GameInfo.bUseCoin) 
 		{
 			panelCoin.SetActive (true);
 			panelGem.SetActive (false);
-			textCoin.text = MonoSingleton<GameInfo>.Instance.Coin.ToString();
+			textCoin.text = GameInfo.Instance.Coin.ToString();
 		} 
 		else 
 		{
 			panelCoin.SetActive (false);
 			panelGem.SetActive (true);
-			starCount.text = string.Format ("{0}", MonoSingleton<GameInfo>.Instance.Star);
+			starCount.text = string.Format ("{0}", GameInfo.Instance.Star);
 		}
 		
-		MonoSingleton<TailManager>.Instance.ConfirmNewUnlockSkin ();
-		MonoSingleton<UI>.Instance.ready.Show ();
+		TailManager.Instance.ConfirmNewUnlockSkin ();
+		UI.Instance.ready.Show ();
 
 		// Each button's Init runs twice, here and in the loop below.
 		UpdateList ();
@@ -108,13 +108,13 @@ public class UITail : ralnezo.UIList
 
 	public void OnExit ()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 
 		// Applies the tail first, then lets the skin list decide whether to go to main; a
 		// tail-only change still slides the panel out.
 		ApplyChanged ();
 
-		if (MonoSingleton<UI>.Instance.skin.ApplyChanged ())
+		if (UI.Instance.skin.ApplyChanged ())
 		{
 			return;
 		}
@@ -137,20 +137,20 @@ public class UITail : ralnezo.UIList
 	//스킨창으로 이동
 	public void OnSkin ()
     {
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		// Leaving for another list applies the tail change immediately.
 		ApplyChanged ();
-		MonoSingleton<UI>.Instance.skin.gameObject.SetActive (true);
-		MonoSingleton<UI>.Instance.tail.gameObject.SetActive (false);
+		UI.Instance.skin.gameObject.SetActive (true);
+		UI.Instance.tail.gameObject.SetActive (false);
 	}
 
 	//로드창으로 이동
 	public void OnRoad()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 		ApplyChanged ();
-		MonoSingleton<UI>.Instance.road.Show ();
-		MonoSingleton<UI>.Instance.tail.gameObject.SetActive (false);
+		UI.Instance.road.Show ();
+		UI.Instance.tail.gameObject.SetActive (false);
 	}
 
 	//변경된 설정을 적용한다.
@@ -159,7 +159,7 @@ public class UITail : ralnezo.UIList
 		//바뀐것이 있다면
 		if (prevId != curId )
 		{
-			MonoSingleton<TailManager>.Instance.SetSkin (curId);
+			TailManager.Instance.SetSkin (curId);
 		}
 	}
 

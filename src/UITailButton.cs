@@ -27,10 +27,10 @@ public class UITailButton : MonoBehaviour
 	{
 		if (tailId > 0) 
 		{
-			info = MonoSingleton<TailManager>.Instance.GetInfo( tailId );
+			info = TailManager.Instance.GetInfo( tailId );
 			skin.sprite = info.icon;
 
-			SkinTable skinTable = MonoSingleton<TailManager>.Instance.GetTable( tailId );
+			SkinTable skinTable = TailManager.Instance.GetTable( tailId );
 			//순서대로 잠금, 해금, 선택됨 상태에서 구매시 선택되지 않도록 하여야 한다.
 			if ( skinTable != null )
 			{
@@ -40,7 +40,7 @@ public class UITailButton : MonoBehaviour
 			}
 
 			//선택한 테일과 이 버튼이 참조하는 tailId 가 일치하면 선택됨으로 인지한다.
-			if ( MonoSingleton<UI>.Instance.tail.curId == tailId ) 
+			if ( UI.Instance.tail.curId == tailId ) 
 			{
 				isSelected = true;
 			} 
@@ -67,22 +67,22 @@ public class UITailButton : MonoBehaviour
 
 	public void OnSelect ()
 	{
-		MonoSingleton<SoundFx>.Instance.PlayClick();
+		SoundFx.Instance.PlayClick();
 
 		if ( !isUnlocked )
 		{
 			//잠겨있다면 구매 팝업을 보여준다.
-			SkinTable config = MonoSingleton<TailManager>.Instance.GetTable (tailId);
+			SkinTable config = TailManager.Instance.GetTable (tailId);
 			if ( config != null )
 			{
 				// OnBuy runs only when the player confirms the popup.
-				MonoSingleton<UI>.Instance.buySkinPopup.ShowBuyPopup (info.icon, config, OnBuy);
+				UI.Instance.buySkinPopup.ShowBuyPopup (info.icon, config, OnBuy);
 			}
 		} 
 		else if ( !isSelected ) 
 		{
-			MonoSingleton<UI>.Instance.tail.curId = tailId;
-			MonoSingleton<UI>.Instance.tail.UpdateList ();
+			UI.Instance.tail.curId = tailId;
+			UI.Instance.tail.UpdateList ();
 		}
 		else 
 		{
@@ -93,49 +93,49 @@ public class UITailButton : MonoBehaviour
 	void OnBuy ()
 	{
 		//테일 가격을 가져온다.
-		SkinTable skinTable = MonoSingleton<TailManager>.Instance.GetTable( tailId );
+		SkinTable skinTable = TailManager.Instance.GetTable( tailId );
 		
 		//테일 가격이 유효하다면 현재 보유한 코인 또는 별과 비교
 		if ( skinTable != null ) {
 			if (GameInfo.bUseCoin) {
 				//코인이 충분하다면
-				if ( skinTable.value <= MonoSingleton<GameInfo>.Instance.Coin ) 
+				if ( skinTable.value <= GameInfo.Instance.Coin ) 
 				{
-					MonoSingleton<GameInfo>.Instance.Coin -= skinTable.value ;
+					GameInfo.Instance.Coin -= skinTable.value ;
 					// Unlock is confirmed before the list refresh so that Show sees the new state.
 					skinTable.ConfirmUnlock();
 					isUnlocked = true;
 					// Show rebuilds the list and resets curId, then OnSelect, with isUnlocked now
 					// true, selects this tail.
-					MonoSingleton<UI>.Instance.tail.Show ();
+					UI.Instance.tail.Show ();
 					//스킨도 바로 적용하기
 					OnSelect();
 				}
 				else
 				{
-					MonoSingleton<UI>.Instance.noticePopup.Show("Not enough star.", null, null);
+					UI.Instance.noticePopup.Show("Not enough star.", null, null);
 				}
 			} else {
 				//별이 충분하다면
-				if ( skinTable.value <= MonoSingleton<GameInfo>.Instance.Star ) 
+				if ( skinTable.value <= GameInfo.Instance.Star ) 
 				{
-					MonoSingleton<GameInfo>.Instance.Star -= skinTable.value ;
+					GameInfo.Instance.Star -= skinTable.value ;
 					skinTable.ConfirmUnlock();
 					isUnlocked = true;
-					MonoSingleton<UI>.Instance.tail.Show ();
+					UI.Instance.tail.Show ();
 					//스킨도 바로 적용하기
 					OnSelect();
 				}
 				else
 				{
-					MonoSingleton<UI>.Instance.noticePopup.Show("Not enough star.", null, null);
+					UI.Instance.noticePopup.Show("Not enough star.", null, null);
 				}
 			}
 
 		} 
 		else 
 		{
-			MonoSingleton<UI>.Instance.noticePopup.Show("Wrong product", null, null);
+			UI.Instance.noticePopup.Show("Wrong product", null, null);
 		}
 	}
 
@@ -145,7 +145,7 @@ public class UITailButton : MonoBehaviour
 		selected.gameObject.SetActive ( true );
 		unlocked.gameObject.SetActive ( false );
 		price.gameObject.SetActive (false);
-		MonoSingleton<UI>.Instance.tail.curBtn = this.gameObject;
+		UI.Instance.tail.curBtn = this.gameObject;
 	}
 
 	//when the button is locked

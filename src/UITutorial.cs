@@ -11,7 +11,7 @@ public class UITutorial : MonoBehaviour
 	public void Show()
 	{
 		this.gameObject.SetActive (true);
-		dcUtil.PlaySound (MonoSingleton<SoundFx>.Instance.startSwipe);
+		dcUtil.PlaySound (SoundFx.Instance.startSwipe);
 		// Shifts the panel up 1136 units, then the sequence drops it to -10 and settles at 0.
 		panel.transform.Translate ( 0.0f, 1136.0f, 0.0f, Space.Self );
 
@@ -28,14 +28,14 @@ public class UITutorial : MonoBehaviour
 			return;
 
 		bOK = true;
-		dcUtil.PlaySound (MonoSingleton<SoundFx>.Instance.startSwipe);
+		dcUtil.PlaySound (SoundFx.Instance.startSwipe);
 
 		var seq = DOTween.Sequence ();
 		seq.Append (panel.transform.DOLocalMoveY ( 1136.0f, 0.5f ) );
 		seq.AppendCallback(() => {
 			this.gameObject.SetActive(false);
 			// Play starts only after the panel has fully left and is hidden.
-			MonoSingleton<GameController>.Instance.gamestateInGame.Begin();
+			GameController.Instance.gamestateInGame.Begin();
 		});
 	}
 }

@@ -151,12 +151,12 @@ public class UIWheelOfFortune : MonoBehaviour
 	public void ShowResultPopup(CoinInfo info)
 	{
 		// Coins are granted before the notice appears; dismissing it only hides the wheel.
-		MonoSingleton<GameInfo>.Instance.Coin += info.coin;
-		MonoSingleton<UI>.Instance.ready.UpdateCoin();
+		GameInfo.Instance.Coin += info.coin;
+		UI.Instance.ready.UpdateCoin();
 
 		var msg = string.Format("Get {0} coins", info.coin);
 
-		MonoSingleton<UI>.Instance.noticePopup.Show(msg, () =>
+		UI.Instance.noticePopup.Show(msg, () =>
 		{
 			gameObject.SetActive(false);
 		}, null);

@@ -24,8 +24,8 @@ public class WordLR : BallLR
         }
 
         // Keeps the inherited MoveWidth when no GameLogic instance exists.
-        if (MonoSingleton<GameLogic>.Instance != null)
-            MoveWidth = MonoSingleton<GameLogic>.Instance.GetRoadWidth();
+        if (GameLogic.Instance != null)
+            MoveWidth = GameLogic.Instance.GetRoadWidth();
 
         ball.transform.Translate(widthPosition * MoveWidth, 0, 0);
 

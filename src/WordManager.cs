@@ -56,7 +56,7 @@ public class WordTable : ChallengeInfo
 	public override string GetSubTitle()
 	{
 		// The subtitle is the target word of the stage with the same key.
-		WordStageInfo info = MonoSingleton<WordManager>.Instance.GetStageInfo(key);
+		WordStageInfo info = WordManager.Instance.GetStageInfo(key);
 		if (info != null)
 			return info.word;
 		else
@@ -148,7 +148,7 @@ public class WordManager : MonoSingleton<WordManager>
 			return;
 
 		// Word mode does not carry score between levels, so it starts from 0.
-		MonoSingleton<GameInfo>.Instance.Score = 0f;
+		GameInfo.Instance.Score = 0f;
 		bComplete = false;
 
 		curStageId = id;
@@ -157,8 +157,8 @@ public class WordManager : MonoSingleton<WordManager>
 		GameLogic.gameMode = GameMode.WORD;
 		curInfo.OnStart();
 
-		MonoSingleton<StageManager>.Instance.Init();
-		MonoSingleton<StageManager>.Instance.GenerateChallengeMap(stageList[id - 1].stageList, 1);
+		StageManager.Instance.Init();
+		StageManager.Instance.GenerateChallengeMap(stageList[id - 1].stageList, 1);
 
 		GameInfo.LogEventChallengeBegin("WORD", id);
 
@@ -182,8 +182,8 @@ public class WordManager : MonoSingleton<WordManager>
 
 	public void OnStart()
 	{
-		MonoSingleton<UI>.Instance.challengeReady.gameObject.SetActive(false);
-		MonoSingleton<GameController>.Instance.gamestateReady.End();
+		UI.Instance.challengeReady.gameObject.SetActive(false);
+		GameController.Instance.gamestateReady.End();
 	}
 
 	public void OnEndReached()
@@ -194,8 +194,8 @@ public class WordManager : MonoSingleton<WordManager>
 	public void EndReached()
 	{
 		dcUtil.Log("spline.onEndReached");
-		MonoSingleton<StageManager>.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1);
-		Player.Instance.spline.computer = MonoSingleton<StageManager>.Instance.GetNextMap();
+		StageManager.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1);
+		Player.Instance.spline.computer = StageManager.Instance.GetNextMap();
 		Player.Instance.spline.Restart(0);
 		Player.Instance.LevelUp();
 	}
@@ -235,11 +235,11 @@ public class WordManager : MonoSingleton<WordManager>
 		{
 			timer += Time.deltaTime;
 
-			MonoSingleton<UI>.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
+			UI.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
 			if (timer > (float)curInfo.time)
 			{
-				MonoSingleton<GameLogic>.Instance.Dead();
-				MonoSingleton<UI>.Instance.challengeFail.textFail.text = "TIME OVER";
+				GameLogic.Instance.Dead();
+				UI.Instance.challengeFail.textFail.text = "TIME OVER";
 			}
 		}
 	}
@@ -250,7 +250,7 @@ public class WordManager : MonoSingleton<WordManager>
 		bComplete = true;
 
 		Player.Instance.BecomeInvincible(duration: 5.0f);
-		MonoSingleton<GameInfo>.Instance.IncreaseGameStat("CLEARCLASSIC");
+		GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC");
 
 		// The steps are sequenced: 1.5 s, then the word text pulses, then 0.5 s later the complete
 		// UI is shown, then 1.5 s later the game ends and the player stops.
@@ -259,34 +259,34 @@ public class WordManager : MonoSingleton<WordManager>
 			AppendCallback(() =>
 			{
 				DOTween.Sequence().
-				Append(MonoSingleton<UI>.Instance.ingame.wordText.rectTransform.DOScale(1.5f, 0.1f)).
-					Append(MonoSingleton<UI>.Instance.ingame.wordText.rectTransform.DOScale(1.0f, 0.1f));
+				Append(UI.Instance.ingame.wordText.rectTransform.DOScale(1.5f, 0.1f)).
+					Append(UI.Instance.ingame.wordText.rectTransform.DOScale(1.0f, 0.1f));
 			}).AppendInterval(0.5f).AppendCallback(() =>
 			{
 				Camera.main.GetComponent<GrayScale>().ScaleAmount = 1.0f;
-				MonoSingleton<UI>.Instance.challengeComplete.Show();
-				MonoSingleton<UI>.Instance.ingame.gameObject.SetActive(false);
+				UI.Instance.challengeComplete.Show();
+				UI.Instance.ingame.gameObject.SetActive(false);
 			}).AppendInterval(1.5f).AppendCallback(() =>
 			{
-				var gameController = MonoSingleton<GameController>.Instance;
+				var gameController = GameController.Instance;
 				gameController.SetGameState(GameController.State.END);
 				Player.Instance.BreakMove();
 			});
 
 		// Checked before AsClear so the first clear is told apart from a replay.
 		if (!curInfo.IsCleared())
-			MonoSingleton<StageManager>.Instance.bChallengeClear = true;
+			StageManager.Instance.bChallengeClear = true;
 
 		curInfo.AsClear();
-		MonoSingleton<GameInfo>.Instance.ForceAds = true;
+		GameInfo.Instance.ForceAds = true;
 		GameController.bShowChallenge = true;
 
 		Player.Instance.ShowChallengeCompleteFx();
 
 		GameInfo.LogEventChallengeComplete("WORD", curStageId);
 
-		if (MonoSingleton<GameInfo>.Instance.UseChallengeMap)
-			MonoSingleton<GameInfo>.Instance.UpdateLastChallengeStage(MonoSingleton<StageManager>.Instance.challengeLastStage + 1);
+		if (GameInfo.Instance.UseChallengeMap)
+			GameInfo.Instance.UpdateLastChallengeStage(StageManager.Instance.challengeLastStage + 1);
 	}
 
 	IEnumerator GoToMain()
@@ -298,14 +298,14 @@ public class WordManager : MonoSingleton<WordManager>
 	}
 	public void OnFail()
 	{
-		MonoSingleton<UI>.Instance.challengeFail.Show();
+		UI.Instance.challengeFail.Show();
 	}
 
 	public void OnGoMain()
 	{
-		MonoSingleton<UI>.Instance.fade.gameObject.SetActive(true);
+		UI.Instance.fade.gameObject.SetActive(true);
 
-		var gameController = MonoSingleton<GameController>.Instance;
+		var gameController = GameController.Instance;
 		gameController.SetGameState(GameController.State.END);
 		Player.Instance.spline.followSpeed = 0f;
 		gameController.gamestateEnd.OnGoMain();
@@ -318,7 +318,7 @@ public class WordManager : MonoSingleton<WordManager>
 	public void OnRevive()
 	{
 		timer = 0;
-		MonoSingleton<UI>.Instance.challengeFail.textFail.text = "FAIL";
+		UI.Instance.challengeFail.textFail.text = "FAIL";
 		GameInfo.LogEventChallengeRevive("WORD", curStageId);
 		UIChallenge.prevStageId = 0;
 	}
@@ -396,7 +396,7 @@ public class WordManager : MonoSingleton<WordManager>
 
 	public void UpdateIngameUI()
 	{
-		MonoSingleton<UI>.Instance.ingame.wordText.text = string.Empty;
+		UI.Instance.ingame.wordText.text = string.Empty;
 
 		for (int i = 0; i < neededWord.Length; ++i)
 		{
@@ -404,11 +404,11 @@ public class WordManager : MonoSingleton<WordManager>
 			if (neededWord[i] == gainedWord[i])
 			{
 
-				MonoSingleton<UI>.Instance.ingame.wordText.text += string.Format("<color='#4D4D4DFF'>{0}</color>", neededWord[i]);
+				UI.Instance.ingame.wordText.text += string.Format("<color='#4D4D4DFF'>{0}</color>", neededWord[i]);
 			}
 			else
 			{
-				MonoSingleton<UI>.Instance.ingame.wordText.text += neededWord[i];
+				UI.Instance.ingame.wordText.text += neededWord[i];
 			}
 		}
 	}

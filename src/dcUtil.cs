@@ -70,7 +70,7 @@ public class dcUtil : MonoSingleton<dcUtil>
 
 	public static void Vibrate(VibrateLevel level)
 	{
-		if (!MonoSingleton<GameInfo>.Instance.UseVibrate)
+		if (!GameInfo.Instance.UseVibrate)
 			return;
 
 		switch (level)
@@ -92,7 +92,7 @@ public class dcUtil : MonoSingleton<dcUtil>
 
 	public static void PlaySound(AudioSource src)
 	{
-		if (!MonoSingleton<GameInfo>.Instance.UseSound)
+		if (!GameInfo.Instance.UseSound)
 			return;
 		if (src == null)
 			return;
