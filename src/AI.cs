@@ -65,7 +65,7 @@ public class AI : Player
 	/// Adds a handler on each call; calling it twice would advance maps twice per end.
 	/// </summary>
 	public void OnEndReached() {
-		spline.onEndReached += new SplineReachHandler(EndReached);
+		spline.onEndReached += EndReached;
 	}
 	
 	public void EndReached() {
@@ -118,8 +118,7 @@ public class AI : Player
 		if(obj == null)
             return -1;
 
-		SplinePositioner positioner = null;
-		positioner = obj.GetComponent<SplinePositioner>();
+		SplinePositioner positioner = obj.GetComponent<SplinePositioner>();
 		if(positioner == null)
 			positioner = obj.transform.parent.GetComponent<SplinePositioner>();
 

@@ -83,7 +83,7 @@ public class ClassicManager : MonoSingleton<ClassicManager>
     }
 
     public void OnEndReached() {
-		Player.Instance.spline.onEndReached += new SplineReachHandler(EndReached);
+		Player.Instance.spline.onEndReached += EndReached;
 	}
 
 	/// <summary>

@@ -38,8 +38,6 @@ public class CoinLR : BallLR
 
 	public override void CopyObject(BallLR src)
     {
-        CoinLR split = src.GetComponent<CoinLR>();
-
         base.CopyObject(src);
     }
 }

@@ -127,7 +127,7 @@ public class GameController : MonoSingleton<GameController>
 	void SetDragThreshold()
 	{
 		GameObject es = GameObject.Find("EventSystem");
-		if (!!es)
+		if (es)
 		{
 			EventSystem eventSystem = es.GetComponent<EventSystem>();
 			if (eventSystem != null)
@@ -165,7 +165,7 @@ public class GameController : MonoSingleton<GameController>
         foreach (var aiItem in RaceManager.Instance.aiList)
         {
             if (aiItem.sphere == obj)
-                return (Player)aiItem;
+                return aiItem;
         }
 
         return null;

@@ -307,8 +307,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 	}
 	
 	public static void LogEventRevive() {
-		string name = string.Format("REVIVE");
-		LogEvent(name);
+		LogEvent("REVIVE");
 	}
 	
 	public static void LogEventChallengeBegin(string modeName, int stageId) {
@@ -400,8 +399,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 		return current >= count;
 	}
 	public int GetAchieveGameStat(string name) {
-		var current = PlayerPrefs.GetInt(name, 0);
-		return current;
+		return PlayerPrefs.GetInt(name, 0);
 	}
 	/// <summary>
 	/// Type 1 includes the live score of the run in progress, so a score beyond the saved best

@@ -85,7 +85,7 @@ public class GameStateEnd : GameState
 
         // Score is truncated to a whole number before it is passed on as a float, so 12.7 is
         // reported as 12.
-        VoodooSauce.OnGameFinished((float)(int)GameInfo.Instance.Score);
+        VoodooSauce.OnGameFinished((int)GameInfo.Instance.Score);
         // Stage, minimap, pooled objects and all tweens are torn down before the reload, so
         // nothing from this round runs on into the next scene.
         StageManager.Instance.Init();

@@ -9,10 +9,6 @@ public class GameStateInGame : GameState
     /// </summary>
     bool bShowTutorial = false;
 
-    public GameStateInGame()
-    {
-    }
-
     /// <summary>
     /// Gameplay setup is skipped while the tutorial is up, so the tutorial has to lead back into
     /// this state for play to begin.

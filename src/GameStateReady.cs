@@ -5,9 +5,6 @@ public class GameStateReady : GameState
 {
     bool bChallengeLoaded = false;
     
-    public GameStateReady()
-    {
-    }
     /// <summary>
     /// Static, so it survives scene reloads: the first entry skips the fade-in and every later
     /// entry fades in over half a second.

@@ -60,12 +60,10 @@ public class Gate : BallLR
 
 		if( cubeL != null ) {
 			float left = roadWidth * 0.5f;
-			float width = left - MoveWidth - 1.0f;
-			float x = left;
 			// The left cube spans from the road edge to the gate opening; with the gate at 0 this
 			// is 3.25 - 1.2 = 2.05 wide, centred at -2.225.
-			width = left + gate.transform.localPosition.x - ( gateWidth * 0.5f - gateSideSpace );
-			x = -( left - width * 0.5f );
+			float width = left + gate.transform.localPosition.x - ( gateWidth * 0.5f - gateSideSpace );
+			float x = -( left - width * 0.5f );
 
 			Vector3 vPos = cubeL.transform.localPosition;
 			vPos.x = x;
@@ -76,12 +74,10 @@ public class Gate : BallLR
 
 		if( cubeR != null ) {
 			float left = roadWidth * 0.5f;
-			float width = left - MoveWidth - 1.0f;
-			float x = left;
 			// Mirror of the left cube, so both widths always sum to the road width minus the 2.4
 			// gap.
-			width = left - gate.transform.localPosition.x - ( gateWidth * 0.5f - gateSideSpace );
-			x = left - width * 0.5f;
+			float width = left - gate.transform.localPosition.x - ( gateWidth * 0.5f - gateSideSpace );
+			float x = left - width * 0.5f;
 
 			Vector3 vPos = cubeR.transform.localPosition;
 			vPos.x = x;
@@ -123,8 +119,6 @@ public class Gate : BallLR
 		duration = Mathf.Abs( destination - gate.transform.localPosition.x ) / MoveWidth * moveDuration;
 
 		float left = roadWidth * 0.5f;
-		float width = left - MoveWidth - 1.0f;
-		float x = left;
 		float scaleL = left + destination - ( gateWidth * 0.5f - gateSideSpace );
 		float destL = -( left - scaleL * 0.5f );
 

@@ -141,7 +141,7 @@ public partial class RaceManager : MonoSingleton<RaceManager>
         }
         float distance = 15;
         for (int i=0;i < renewalAiCount;i++) {
-            AI ai = Instantiate(aiPrefab) as AI;
+            AI ai = Instantiate(aiPrefab);
             ai.gameObject.SetActive(true);
             aiList.Add(ai);
             int index = 0;

@@ -356,7 +356,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
     {
         // Reports new stages while the stored count is below the table size. Adding table entries
         // makes it true again.
-        if (PlayerPrefs.GetInt(string.Format("SPEEDLIST_SHOWED"), 0) < GetTableCount()) {
+        if (PlayerPrefs.GetInt("SPEEDLIST_SHOWED", 0) < GetTableCount()) {
             return true;
         }
         return false;

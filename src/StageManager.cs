@@ -181,8 +181,7 @@ public class StageManager : MonoSingleton<StageManager>
         {
             for (int i = 0; i < map.Length; ++i)
             {
-                var tempMap = Instantiate(map[i], base.transform, false);
-                map[i] = tempMap;
+                map[i] = Instantiate(map[i], transform, false);
 
                 if (map[i].GetComponent<Map>())
                     map[i].GetComponent<Map>().minimap = minimapList[map[i].GetComponent<Map>().minimapId-1];
@@ -449,8 +448,7 @@ public class StageManager : MonoSingleton<StageManager>
     
     public void GenerateChallengeMap(SplineComputer prefab)
     {
-        SplineComputer map = null;
-        map = Instantiate(prefab);
+        SplineComputer map = Instantiate(prefab);
         map.gameObject.SetActive(true);
 
         dcUtil.Log(lastGenerateMap.name);
@@ -723,9 +721,7 @@ public class StageManager : MonoSingleton<StageManager>
     public void GenerateStageEndImmediately(SplineComputer prefab)
     {
         dcUtil.Log("GenerateMapImmediately");
-        SplineComputer map = null;
-
-        map = Instantiate(prefab);
+        SplineComputer map = Instantiate(prefab);
         map.gameObject.SetActive(true);
 
         dcUtil.Log(lastGenerateMap.name);
@@ -903,9 +899,7 @@ public class StageManager : MonoSingleton<StageManager>
     {
         DisablePassedMap();
 
-        SplineComputer map = list[0];
-
-        return map;
+        return list[0];
     }
 
     public SplineComputer GetNextMap(int level)
@@ -913,9 +907,7 @@ public class StageManager : MonoSingleton<StageManager>
         // Returns null instead of throwing when index is past the end of the list.
         if (!IsExistNextMap(level)) return null;
         
-        SplineComputer map = list[level];
-
-        return map;
+        return list[level];
     }
 
     public bool IsExistNextMap(int index)

@@ -197,7 +197,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 
 			// The cast truncates toward zero, so the display shows 0 during the last second.
 			UI.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
-			if (timer > (float)curInfo.time)
+			if (timer > curInfo.time)
 			{
 				GameLogic.Instance.Dead();
 				UI.Instance.challengeFail.textFail.text = "TIME OVER";

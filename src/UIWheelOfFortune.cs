@@ -68,8 +68,6 @@ public class UIWheelOfFortune : MonoBehaviour
 
 	IEnumerator StartRotate()
 	{
-		var duration = 0.5f;
-		var interval = (topSpeed - speed) * duration;
 		// Adds a tenth of topSpeed every 0.1 s; from 0 with topSpeed 20 that is ten steps of 2,
 		// about one second.
 		while (speed < topSpeed)

@@ -236,7 +236,7 @@ public class WordManager : MonoSingleton<WordManager>
 			timer += Time.deltaTime;
 
 			UI.Instance.ingame.challengeSec.text = string.Format("{0}", (int)(curInfo.time - timer));
-			if (timer > (float)curInfo.time)
+			if (timer > curInfo.time)
 			{
 				GameLogic.Instance.Dead();
 				UI.Instance.challengeFail.textFail.text = "TIME OVER";
