@@ -168,7 +168,7 @@ public class ClassicManager : MonoSingleton<ClassicManager>
         UI.Instance.challengeComplete.Show();
         UI.Instance.ingame.gameObject.SetActive(false);
 
-        GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC", 1);
+        GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_CLEARCLASSIC);
 
         DOTween.Sequence().AppendInterval(1.5f).AppendCallback(() =>
         {

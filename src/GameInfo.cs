@@ -74,7 +74,7 @@ public class GameInfo : MonoSingleton<GameInfo> {
 	public bool ForceNoAds { get; set; }
 	public static bool ShowBanner = true;
 	public GameMode LastChallengeMode {
-		get { return (GameMode) PlayerPrefs.GetInt("LastChallengeMode", 1); }
+		get { return (GameMode) PlayerPrefs.GetInt("LastChallengeMode", (int)GameMode.CLASSIC); }
 		set { PlayerPrefs.SetInt("LastChallengeMode", (int)value); }
 	}
 	public int LastChallengeStage {

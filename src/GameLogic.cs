@@ -379,9 +379,9 @@ public class GameLogic : MonoSingleton<GameLogic> {
 			default:
 				return Player.GetRoadWidth();
 			case GameMode.RACE:
-				return 3.5f;
+				return RaceManager.RoadWidth;
 			case GameMode.TWOTRACK:
-				return 1.1f;
+				return TwoTrackManager.RoadWidth;
 		}
 	}
 }

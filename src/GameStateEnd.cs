@@ -232,7 +232,7 @@ public class GameStateEnd : GameState
     /// </summary>
     void Revive()
     {
-        GameInfo.Instance.IncreaseGameStat("USEREVIVE", 1);
+        GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_USEREVIVE);
 
         if (GameLogic.gameMode == GameMode.ENDLESS)
         {

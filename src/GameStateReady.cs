@@ -53,7 +53,7 @@ public class GameStateReady : GameState
                         // updated before base.End moves to the in-game state.
                         GameInfo.PlayCount++;
 
-                        GameInfo.Instance.IncreaseGameStat("PLAYGAMES", 1);
+                        GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_PLAYGAMES);
                         GameLogic.Instance.SetOnEndReached();
 
                         if (GameLogic.gameMode == GameMode.ENDLESS)
@@ -76,7 +76,7 @@ public class GameStateReady : GameState
                 VoodooSauce.OnGameStarted();
                 GameInfo.PlayCount++;
 
-                GameInfo.Instance.IncreaseGameStat("PLAYGAMES", 1);
+                GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_PLAYGAMES);
                 GameLogic.Instance.SetOnEndReached();
 
                 if (GameLogic.gameMode == GameMode.ENDLESS)
@@ -98,7 +98,7 @@ public class GameStateReady : GameState
             VoodooSauce.OnGameStarted();
             GameInfo.PlayCount++;
 
-            GameInfo.Instance.IncreaseGameStat("PLAYGAMES", 1);
+            GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_PLAYGAMES);
             GameLogic.Instance.SetOnEndReached();
 
             if (GameLogic.gameMode == GameMode.ENDLESS)

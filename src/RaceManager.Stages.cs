@@ -260,7 +260,7 @@ public partial class RaceManager : MonoSingleton<RaceManager>
     public void GenerateMap(int index) 
     {
         if (!StageManager.Instance.IsExistNextMap(index)) {
-            StageManager.Instance.GenerateChallengeMap(stageList[curStageId-1].stageList, 1, null);
+            StageManager.Instance.GenerateChallengeMap(stageList[curStageId-1].stageList, 1);
         }
     }
 

@@ -145,7 +145,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
 
         // 맵 랜덤 생성
         StageManager.Instance.Init();
-        StageManager.Instance.GenerateChallengeMap(stageList[id - 1].stageList, 1, null);
+        StageManager.Instance.GenerateChallengeMap(stageList[id - 1].stageList, 1);
 
         GameInfo.LogEventChallengeBegin("SPEED", id);
     }
@@ -169,7 +169,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
         dcUtil.Log("spline.onEndReached");
 
         // Builds another map each lap so the next track exists before GetNextMap is called.
-        StageManager.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1, null);
+        StageManager.Instance.GenerateChallengeMap(stageList[curStageId - 1].stageList, 1);
 
         // load next map
         Player.Instance.spline.computer = StageManager.Instance.GetNextMap();
@@ -261,7 +261,7 @@ public class SpeedManager : MonoSingleton<SpeedManager> {
         UI.Instance.challengeComplete.Show();
         UI.Instance.ingame.gameObject.SetActive(false);
 
-        GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC", 1);
+        GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_CLEARCLASSIC);
 
         // Delays the state change and stop by 1.5 s, while the completion UI and effects run right
         // away.

@@ -227,7 +227,7 @@ public class StageModeManager : MonoSingleton<StageModeManager>
 		// Saved after the ball scores of this stage, so the total carries into the next stage.
 		StageModeScore = (int)GameInfo.Instance.Score;
 		GameInfo.Instance.UpdateBestScore();
-		GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC");
+		GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_CLEARCLASSIC);
 
 		DOTween.Sequence().AppendInterval(1.5f).AppendCallback(() =>
 		{

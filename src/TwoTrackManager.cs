@@ -223,7 +223,7 @@ public class TwoTrackManager : MonoSingleton<TwoTrackManager>
 		UI.Instance.challengeComplete.Show();
 		UI.Instance.ingame.gameObject.SetActive(false);
 
-		GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC");
+		GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_CLEARCLASSIC);
 
 		// The 1.5 s tween delay plus the 1 s wait in GoToMain returns to main about 2.5 s after
 		// the clear.

@@ -250,7 +250,7 @@ public class WordManager : MonoSingleton<WordManager>
 		bComplete = true;
 
 		Player.Instance.BecomeInvincible(duration: 5.0f);
-		GameInfo.Instance.IncreaseGameStat("CLEARCLASSIC");
+		GameInfo.Instance.IncreaseGameStat(GameInfo.STAT_CLEARCLASSIC);
 
 		// The steps are sequenced: 1.5 s, then the word text pulses, then 0.5 s later the complete
 		// UI is shown, then 1.5 s later the game ends and the player stops.
