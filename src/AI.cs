@@ -113,7 +113,7 @@ public class AI : Player
 	/// when neither has a positioner. A -1 makes the FixedUpdate check pass at once and skip that
 	/// guide.
 	/// </summary>
-	private double GetTargetDistance(GameObject obj)
+	private double GetTargetPercent(GameObject obj)
 	{
 		if(obj == null)
             return -1;
@@ -162,7 +162,7 @@ public class AI : Player
 		float targetX = 0;
 
 		float delay = 0;
-		float speed = 0;
+		float duration = 0;
 
 		bool clearSeq = false;
 
@@ -172,17 +172,17 @@ public class AI : Player
 				if(grade == 1)
 				{
 					delay = Random.Range(0.1f, 0.2f);
-					speed = Random.Range(0.2f, 0.3f);
+					duration = Random.Range(0.2f, 0.3f);
 				}
 				else if(grade == 2)
 				{
 					delay = Random.Range(0.1f, 0.2f);
-					speed = Random.Range(0.3f, 0.4f);
+					duration = Random.Range(0.3f, 0.4f);
 				}
 				else
 				{
 					delay = Random.Range(0.2f, 0.3f);
-					speed = Random.Range(0.4f, 0.5f);
+					duration = Random.Range(0.4f, 0.5f);
 				}
 				
 				targetX = OnMoveToBallGroup();
@@ -191,17 +191,17 @@ public class AI : Player
 				if(grade == 1)
 				{
 					delay = Random.Range(0.2f, 0.3f);
-					speed = Random.Range(0.2f, 0.3f);
+					duration = Random.Range(0.2f, 0.3f);
 				}
 				else if(grade == 2)
 				{
 					delay = Random.Range(0.2f, 0.4f);
-					speed = Random.Range(0.3f, 0.4f);
+					duration = Random.Range(0.3f, 0.4f);
 				}
 				else
 				{
 					delay = Random.Range(0.3f, 0.5f);
-					speed = Random.Range(0.3f, 0.5f);
+					duration = Random.Range(0.3f, 0.5f);
 				}
 
 				targetX = OnMoveToDashGroup();
@@ -210,17 +210,17 @@ public class AI : Player
 				if(grade == 1)
 				{
 					delay = Random.Range(0.2f, 0.3f);
-					speed = Random.Range(0.2f, 0.3f);
+					duration = Random.Range(0.2f, 0.3f);
 				}
 				else if(grade == 2)
 				{
 					delay = Random.Range(0.2f, 0.4f);
-					speed = Random.Range(0.3f, 0.4f);
+					duration = Random.Range(0.3f, 0.4f);
 				}
 				else
 				{
 					delay = Random.Range(0.3f, 0.5f);
-					speed = Random.Range(0.4f, 0.5f);
+					duration = Random.Range(0.4f, 0.5f);
 				}
 
 				int randomChild = Random.Range(0, curTarget.transform.childCount);
@@ -231,17 +231,17 @@ public class AI : Player
 				if(grade == 1)
 				{
 					delay = 0;
-					speed = 0.1f;
+					duration = 0.1f;
 				}
 				else if(grade == 2)
 				{
 					delay = 0.1f;
-					speed = Random.Range(0.1f, 0.2f);
+					duration = Random.Range(0.1f, 0.2f);
 				}
 				else
 				{
 					delay = 0.2f;
-					speed = Random.Range(0.2f, 0.3f);
+					duration = Random.Range(0.2f, 0.3f);
 				}
 
 				// Only BallLR moves clear seqMove when done, which lets FixedUpdate re-plan before
@@ -253,7 +253,7 @@ public class AI : Player
 
 		seqMove = DOTween.Sequence()
 		.AppendInterval(delay)
-		.Append(ball.transform.DOLocalMoveX(targetX, speed))
+		.Append(ball.transform.DOLocalMoveX(targetX, duration))
 		.AppendCallback( () =>
 		{
 			if(clearSeq)
@@ -278,12 +278,12 @@ public class AI : Player
 			bool bEmpty = true;
 
 			for(int j = 0; j < row.childCount; j++) {
-				Transform transform = row.GetChild(j);
-				if (transform.gameObject.activeSelf == false) {
+				Transform child = row.GetChild(j);
+				if (child.gameObject.activeSelf == false) {
 					continue;
 				}
 
-				if (transform.CompareTag(sphere.tag)) {
+				if (child.CompareTag(sphere.tag)) {
 					emptyRows.Add(row);
 					bEmpty = false;
 				}
@@ -300,7 +300,7 @@ public class AI : Player
 			}
 		}
 
-		if(UnityEngine.Random.Range(0f, 1f) <= collectBallRate)
+		if(Random.Range(0f, 1f) <= collectBallRate)
 		{
 			if(emptyRows.Count == 0)
 			{
@@ -308,7 +308,7 @@ public class AI : Player
 				return 0;
 			}
 
-			Transform c = emptyRows[UnityEngine.Random.Range(0, emptyRows.Count)];
+			Transform c = emptyRows[Random.Range(0, emptyRows.Count)];
 			return c.localPosition.x;
 		}
 		else
@@ -318,7 +318,7 @@ public class AI : Player
 				return 0;
 			}
 
-			Transform c = ballRows[UnityEngine.Random.Range(0, ballRows.Count)];
+			Transform c = ballRows[Random.Range(0, ballRows.Count)];
 			return c.localPosition.x;
 		}
 	}
@@ -343,14 +343,14 @@ public class AI : Player
 			emptyDash.Add(child);
 		}
 
-		if(UnityEngine.Random.Range(0f, 1f) <= collectDashRate)
+		if(Random.Range(0f, 1f) <= collectDashRate)
 		{
 			if(emptyDash.Count == 0)
 			{
 				return ball.transform.localPosition.x;
 			}
 
-			Transform c = emptyDash[UnityEngine.Random.Range(0, emptyDash.Count)];
+			Transform c = emptyDash[Random.Range(0, emptyDash.Count)];
 			return c.localPosition.x;
 		}
 		else
@@ -360,7 +360,7 @@ public class AI : Player
 				return ball.transform.localPosition.x;
 			}
 
-			Transform c = fullDash[UnityEngine.Random.Range(0, fullDash.Count)];
+			Transform c = fullDash[Random.Range(0, fullDash.Count)];
 			return c.localPosition.x;
 		}
 	}
@@ -371,17 +371,17 @@ public class AI : Player
 	/// </summary>
 	private float OnMoveToBallLR(float distance)
 	{
-		BallLR _BallLR = curTarget.GetComponent<BallLR>().ball.GetComponent<BallLR>();
-		BallLR.BallDirection _bDirection = _BallLR.dir;
+		BallLR movingBall = curTarget.GetComponent<BallLR>().ball.GetComponent<BallLR>();
+		BallLR.BallDirection ballDirection = movingBall.dir;
 
-		float bx = _BallLR.ball.transform.localPosition.x;
+		float bx = movingBall.ball.transform.localPosition.x;
 		float rWidth = GameLogic.Instance.GetRoadWidth();
 
 		float px = ball.transform.localPosition.x;
 		
 		if(bx >= 0f && bx <= rWidth)
         {
-            if(_bDirection == BallLR.BallDirection.LEFT) {
+            if(ballDirection == BallLR.BallDirection.LEFT) {
                 if(px <= -rWidth * 0.9f && px >= -rWidth) {
                     return px;
                 }
@@ -393,7 +393,7 @@ public class AI : Player
         }
         else
         {
-            if(_bDirection == BallLR.BallDirection.LEFT)
+            if(ballDirection == BallLR.BallDirection.LEFT)
             {
                 if(px >= rWidth * 0.9f && px <= rWidth) {
                     return px;
@@ -413,7 +413,7 @@ public class AI : Player
         {
             if(bx >= 0f && bx <= rWidth)
             {
-                if(_bDirection == BallLR.BallDirection.LEFT) {
+                if(ballDirection == BallLR.BallDirection.LEFT) {
                     return Random.Range(-rWidth * 0.9f, -rWidth);
                 } else {
                     return Random.Range(rWidth * 0.9f, rWidth);
@@ -421,7 +421,7 @@ public class AI : Player
             }
             else
             {
-                if(_bDirection == BallLR.BallDirection.LEFT)
+                if(ballDirection == BallLR.BallDirection.LEFT)
                 {
                     return Random.Range(rWidth * 0.9f, rWidth);
                 }
@@ -442,7 +442,7 @@ public class AI : Player
 		}
 		else if(bx <= -rWidth * 0.25f && bx >= -rWidth * 0.75f)
 		{
-			if(_bDirection == BallLR.BallDirection.LEFT) {
+			if(ballDirection == BallLR.BallDirection.LEFT) {
 				return Random.Range(rWidth * 0.9f, rWidth);
 			} else {
 				return -Random.Range(rWidth * 0.9f, rWidth);
@@ -453,7 +453,7 @@ public class AI : Player
 			return Random.Range(-rWidth * 0.9f, -rWidth);
 		}
 		
-		if(_bDirection == BallLR.BallDirection.LEFT) {
+		if(ballDirection == BallLR.BallDirection.LEFT) {
 			return Random.Range(rWidth * 0.9f, rWidth);
 		} else {
 			return Random.Range(-rWidth * 0.9f, -rWidth);
@@ -494,19 +494,19 @@ public class AI : Player
 		}
 		else
 		{
-			double targetDistance = GetTargetDistance(curTarget);
-			if(spline.result.percent >= targetDistance)
+			double targetPercent = GetTargetPercent(curTarget);
+			if(spline.result.percent >= targetPercent)
 			{
 				NextTarget();
-				targetDistance = GetTargetDistance(curTarget);
+				targetPercent = GetTargetPercent(curTarget);
 
-				float distanceFromTarget = spline.computer.CalculateLength(spline.result.percent, targetDistance);
+				float distanceFromTarget = spline.computer.CalculateLength(spline.result.percent, targetPercent);
 
 				MoveToTarget(distanceFromTarget);
 			}
 			else
 			{
-				float distanceFromTarget = spline.computer.CalculateLength(spline.result.percent, targetDistance);
+				float distanceFromTarget = spline.computer.CalculateLength(spline.result.percent, targetPercent);
 				if(seqMove == null)
 					MoveToTarget(distanceFromTarget);
 			}

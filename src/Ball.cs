@@ -104,10 +104,10 @@ public class Ball : MonoBehaviour
 			}
 			else
 			{
-				int balls = Player.Instance.BallScore;
-				GameInfo.Instance.IncreaseScore( balls );
+				int point = Player.Instance.BallScore;
+				GameInfo.Instance.IncreaseScore( point );
 				
-				Player.Instance.ShowGainPoint(balls, gameObject, false);
+				Player.Instance.ShowGainPoint(point, gameObject, false);
 				UI.Instance.ingame.ShowPointAnimation();
 				
 				// Balls tied to an avoid area add score but do not count toward GainedBall.
@@ -152,10 +152,10 @@ public class Ball : MonoBehaviour
 			}
 			else
 			{
-				int balls = Player.Instance.BallScore;
-				GameInfo.Instance.IncreaseScore( balls );
+				int point = Player.Instance.BallScore;
+				GameInfo.Instance.IncreaseScore( point );
 
-				Player.Instance.ShowGainPoint(balls, gameObject, true);
+				Player.Instance.ShowGainPoint(point, gameObject, true);
 				UI.Instance.ingame.ShowPointAnimation();
 
 				if(avoidArea == null)

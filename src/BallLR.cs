@@ -79,15 +79,15 @@ public class BallLR : MonoBehaviour
             }
             if (avoidArea == null)
             {
-                GameObject isObj = ObjectManager.Instance.GetObject("AvoidArea");
-                if (isObj != null)
+                GameObject avoidAreaObj = ObjectManager.Instance.GetObject("AvoidArea");
+                if (avoidAreaObj != null)
                 {
                     //할당 가능
 
-                    isObj.transform.SetParent(transform);
-                    isObj.transform.localPosition = Vector3.zero;
-                    isObj.SetActive(true);
-                    avoidArea = isObj;
+                    avoidAreaObj.transform.SetParent(transform);
+                    avoidAreaObj.transform.localPosition = Vector3.zero;
+                    avoidAreaObj.SetActive(true);
+                    avoidArea = avoidAreaObj;
 
                     Transform tr = avoidArea.transform.GetChild(0);
                     if (tr != null)

@@ -41,7 +41,7 @@ public class FadeIn : MonoBehaviour
 
 	void SetAlpha(float rate)
 	{
-		var tm = GetComponent<CanvasRenderer>();
-		tm.SetAlpha(rate);
+		var canvasRenderer = GetComponent<CanvasRenderer>();
+		canvasRenderer.SetAlpha(rate);
 	}
 }

@@ -44,7 +44,7 @@ public class FadeOut : MonoBehaviour
 
 	void SetAlpha(float rate)
 	{
-		var tm = GetComponent<CanvasRenderer>();
-		tm.SetAlpha(rate);
+		var canvasRenderer = GetComponent<CanvasRenderer>();
+		canvasRenderer.SetAlpha(rate);
 	}
 }

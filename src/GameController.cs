@@ -132,12 +132,11 @@ public class GameController : MonoSingleton<GameController>
 			EventSystem eventSystem = es.GetComponent<EventSystem>();
 			if (eventSystem != null)
 			{
-				// Samsung s7 DPI
-				float devSamsungDpi = 2.54f;
-				float	pixelThresholdInch = 0.4f;
-				// Scales a 0.4 factor by screen DPI over 2.54, the centimetres per inch; at 480
-				// dpi the threshold is (int)(0.4 * 480 / 2.54) = 75 pixels.
-				eventSystem.pixelDragThreshold = (int)( pixelThresholdInch * Screen.dpi / devSamsungDpi );
+				float centimetresPerInch = 2.54f;
+				float	thresholdCentimetres = 0.4f;
+				// Turns 0.4 cm into pixels at the screen's DPI; at 480 dpi the threshold is
+				// (int)(0.4 * 480 / 2.54) = 75 pixels.
+				eventSystem.pixelDragThreshold = (int)( thresholdCentimetres * Screen.dpi / centimetresPerInch );
 			}
 		}
 	}

@@ -20,12 +20,12 @@ public class MsgBox : MonoBehaviour
 	{
 		// Read before activating, so the pop animation plays only when opening a hidden box;
 		// reshowing an open box just swaps text and callbacks.
-		var enable = isActiveAndEnabled;
+		var wasActive = isActiveAndEnabled;
 		gameObject.SetActive(true);
 		// Paired with the removal in OnClose.
 		GameInfo.Instance.AddPopup(this);
 
-		if (!enable)
+		if (!wasActive)
 		{
 			ShowAnimation();
 		}

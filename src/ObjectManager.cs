@@ -162,11 +162,11 @@ public class ObjectManager : MonoSingleton<ObjectManager>
 		// A separate pass, so every pool is registered before any is filled.
 		foreach (var item in poolList)
 		{
-			var obj = item.Value;
-			obj.prefab = GetPrefab(item.Key);
-			obj.poolItemName = item.Key;
+			var pool = item.Value;
+			pool.prefab = GetPrefab(item.Key);
+			pool.poolItemName = item.Key;
 			// Passing the container parents each pooled item under its own pool.
-			obj.Initialize(obj.transform);
+			pool.Initialize(pool.transform);
 		}
 
 		usePreShow = false;

@@ -68,16 +68,14 @@ public class RaceTable : ChallengeInfo
 
 	public string GetThString(int rank)
 	{
-		int num;
-
-		num = rank % 10;
+		int suffixKey = rank % 10;
 
 		if(rank == 11 || rank == 12 || rank == 13)
 		{
-			num = rank;
+			suffixKey = rank;
 		}
 
-		switch (num)
+		switch (suffixKey)
 		{
 			case 1:
 				return "st";

@@ -975,12 +975,12 @@ public class StageManager : MonoSingleton<StageManager>
 
     public void ChangeCityColor(string colorName)
     {
-        foreach(var child in list)
+        foreach(var map in list)
         {
             // Segments without a city are skipped; colour names other than the four listed leave
             // the material unchanged.
-            if (child.GetComponent<Map>().city == null) continue; 
-            MeshRenderer mr = child.GetComponent<Map>().city.GetComponent<MeshRenderer>();
+            if (map.GetComponent<Map>().city == null) continue; 
+            MeshRenderer mr = map.GetComponent<Map>().city.GetComponent<MeshRenderer>();
             switch (colorName)
             {
                 // Red uses city_mat1, Yellow city_mat3, Green city_mat2 and Purple city_mat4.

@@ -215,14 +215,14 @@ public class UIInGame : MonoBehaviour
         // removed 0.8 seconds later.
         if (VoodooSauce.GetPlayerCohort() == "HIGH_SCORE")
         {
-            var tmp = Instantiate(fxNewBestRainbowText);
-            var child = tmp.transform.GetChild(0);
+            var go = Instantiate(fxNewBestRainbowText);
+            var child = go.transform.GetChild(0);
             // The popup text is lowered by 100 units from its prefab position.
             if (child != null)
             {
                 child.transform.localPosition += new Vector3(0f, -100f, 0f);
             }
-            Destroy(tmp, 2f);
+            Destroy(go, 2f);
 
             if (objRainbow != null)
             {

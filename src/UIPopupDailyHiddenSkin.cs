@@ -32,36 +32,36 @@ public class UIPopupDailyHiddenSkin : MsgBox
 
             if (i + 1 == currentDay)
             {
-                var go = skin[i].transform.Find("Image");
-                if (go != null)
+                var icon = skin[i].transform.Find("Image");
+                if (icon != null)
                 {
-                    var col = go.GetComponent<Image>().color;
+                    var col = icon.GetComponent<Image>().color;
                     col.a = 0f;
-                    go.GetComponent<Image>().color = col;
-                    go.GetComponent<Image>().sprite = data.icon;
+                    icon.GetComponent<Image>().color = col;
+                    icon.GetComponent<Image>().sprite = data.icon;
 
                     // Waits 0.5 s, spawns a spark for 1 s, then fades the icon in over 0.5 s.
                     var seq = DOTween.Sequence();
                     seq.AppendInterval(0.5f);
                     seq.AppendCallback(() =>
                     {
-                        GameObject fx = Instantiate(Player.Instance.fxSpark, go.transform);
+                        GameObject fx = Instantiate(Player.Instance.fxSpark, icon.transform);
                         Destroy(fx, 1f);
                     });
-                    seq.Append(go.GetComponent<Image>().DOFade(1f, 0.5f));
+                    seq.Append(icon.GetComponent<Image>().DOFade(1f, 0.5f));
                 }
 
                 day[i].color = textColor;
             }
             else if (i < currentDay)
             {
-                var go = skin[i].transform.Find("Image");
-                if (go != null)
+                var icon = skin[i].transform.Find("Image");
+                if (icon != null)
                 {
-                    go.GetComponent<Image>().sprite = data.icon;
-                    var col = go.GetComponent<Image>().color;
+                    icon.GetComponent<Image>().sprite = data.icon;
+                    var col = icon.GetComponent<Image>().color;
                     col.a = 1f;
-                    go.GetComponent<Image>().color = col;
+                    icon.GetComponent<Image>().color = col;
                 }
 
                 day[i].color = textColor;

@@ -122,13 +122,13 @@ public class UISkin : ralnezo.UIList
 			return;
 
 		//최근 언락된 스킨 번호가 있는지 확인한다.
-		int recentGainedMask = PlayerPrefs.GetInt ("GAINED_DAILYSKIN", 0);
+		int lastGainedDay = PlayerPrefs.GetInt ("GAINED_DAILYSKIN", 0);
 
 		//출력한 스킨 번호가 있는지 확인한다.
-		int recentShownMask = PlayerPrefs.GetInt ("POPUP_DAILYSKIN", 0);
+		int lastShownDay = PlayerPrefs.GetInt ("POPUP_DAILYSKIN", 0);
 
 		//출력한 스킨이 없다면 종료한다.
-		if ( recentGainedMask <= recentShownMask)
+		if ( lastGainedDay <= lastShownDay)
 		{
 			return;
 		}
@@ -136,11 +136,11 @@ public class UISkin : ralnezo.UIList
 		//코호트 조건에 적합해야 한다.
 		if (VoodooSauce.GetPlayerCohort () == "MOVE_DAILYSKIN_TO_SKINSHOP")
 		{
-			UI.Instance.dailyHiddenSkinPopup.Show (recentGainedMask);
+			UI.Instance.dailyHiddenSkinPopup.Show (lastGainedDay);
 		}
 
 		//출력 값에 저장한다.
-		PlayerPrefs.SetInt ("POPUP_DAILYSKIN", recentGainedMask);
+		PlayerPrefs.SetInt ("POPUP_DAILYSKIN", lastGainedDay);
 	}
 
 	public override void OnInstantiateNode (int index, GameObject node)

@@ -97,11 +97,11 @@ public class UIWheelOfFortune : MonoBehaviour
 
 		// Weighted pick with an exclusive upper bound. Rates 5, 3, 2 give range 10: rolls 0–4 pick
 		// slot 0, 5–7 slot 1, 8–9 slot 2. With all rates zero no slot matches and index stays 0.
-		var rate = Random.Range(0, range);
+		var roll = Random.Range(0, range);
 		range = 0;
 		for (int i = 0; i < coinInfos.Length; ++i)
 		{
-			if (range <= rate && range + coinInfos[i].rate > rate)
+			if (range <= roll && range + coinInfos[i].rate > roll)
 			{
 				index = i;
 				break;

@@ -43,25 +43,25 @@ public class WordObject : MonoBehaviour
         {
             wordObj = go;
 
-            MeshRenderer spr = go.GetComponent<MeshRenderer>();
-            if (spr != null)
+            MeshRenderer meshRenderer = go.GetComponent<MeshRenderer>();
+            if (meshRenderer != null)
             {
                 // Any colorType other than RED, GREEN or YELLOW keeps the prefab material and
                 // leaves the tag unchanged.
                 switch (colorType)
                 {
                     case ColorType.RED:
-                        spr.material = SkinManager.Instance.curSkinInfo.fxSplashMat1;
+                        meshRenderer.material = SkinManager.Instance.curSkinInfo.fxSplashMat1;
                         gameObject.tag = "Red";
                         break;
 
                     case ColorType.GREEN:
-                        spr.material = SkinManager.Instance.curSkinInfo.fxSplashMat2;
+                        meshRenderer.material = SkinManager.Instance.curSkinInfo.fxSplashMat2;
                         gameObject.tag = "Green";
                         break;
 
                     case ColorType.YELLOW:
-                        spr.material = SkinManager.Instance.curSkinInfo.fxSplashMat3;
+                        meshRenderer.material = SkinManager.Instance.curSkinInfo.fxSplashMat3;
                         gameObject.tag = "Yellow";
                         break;
                 }
