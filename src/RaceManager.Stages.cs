@@ -129,7 +129,7 @@ public partial class RaceManager : MonoSingleton<RaceManager>
         // aiCount2=2 give [1,2,2]. Each AI draws one grade and removes it, so the final counts
         // match the table whatever the spawn order.
         List<int> gradeList = new List<int>();
-        int renewalAiCount = curInfo.aiCount1 + curInfo.aiCount2 + curInfo.aiCount3;
+        int aiCount = curInfo.aiCount1 + curInfo.aiCount2 + curInfo.aiCount3;
         for (int i=0;i < curInfo.aiCount1;i++) {
             gradeList.Add(1);
         }
@@ -140,7 +140,7 @@ public partial class RaceManager : MonoSingleton<RaceManager>
             gradeList.Add(3);
         }
         float distance = 15;
-        for (int i=0;i < renewalAiCount;i++) {
+        for (int i=0;i < aiCount;i++) {
             AI ai = Instantiate(aiPrefab);
             ai.gameObject.SetActive(true);
             aiList.Add(ai);

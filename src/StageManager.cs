@@ -864,17 +864,17 @@ public class StageManager : MonoSingleton<StageManager>
 
     void RefillMaplist()
     {
-        SplineComputer[][] array1 = new SplineComputer[][] { endless_1_1, endless_1_2, endless_1_3, endless_1_4, endless_1_5 };
-        SplineComputer[][] array2 = new SplineComputer[][] { endless_2_1, endless_2_2, endless_2_3, endless_2_4, endless_2_5 };
+        SplineComputer[][] set1Maps = new SplineComputer[][] { endless_1_1, endless_1_2, endless_1_3, endless_1_4, endless_1_5 };
+        SplineComputer[][] set2Maps = new SplineComputer[][] { endless_2_1, endless_2_2, endless_2_3, endless_2_4, endless_2_5 };
 
         List<SplineComputer>[] maplistArray = new List<SplineComputer>[] { mapList1, mapList2, mapList3, mapList4, mapList5 };
-        SplineComputer[][] loadArray = array1;
+        SplineComputer[][] loadArray = set1Maps;
 
         // Any curSet other than 1 or 2 falls back to set 1.
         switch (curSet)
         {
-            case 1: loadArray = array1; break;
-            case 2: loadArray = array2; break;
+            case 1: loadArray = set1Maps; break;
+            case 2: loadArray = set2Maps; break;
         }
 
         // Only empty pools are refilled; a partly used pool keeps its remaining segments.
